@@ -1,0 +1,12 @@
+namespace SyveRa
+{
+    /// <summary>
+    /// Speed levels.
+    /// </summary>
+    public enum SpeedState
+    {
+        slow,
+        normal,
+        fast
+    }
+}

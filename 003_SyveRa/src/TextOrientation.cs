@@ -1,0 +1,11 @@
+namespace SyveRa
+{
+	/// <summary>
+	/// Horizontal text alignment.
+	/// </summary>
+	public enum TextOrientation
+	{
+		Left,
+		Center
+	}
+}
