@@ -36,6 +36,11 @@ namespace LorraDor
 			m_initialized = false;
 		}
 		
+		public override IModule Clone()
+		{
+			throw new System.NotSupportedException();
+		}
+
 		public override void Initialize() 
 		{
 			base.Initialize();

@@ -6,7 +6,6 @@ namespace LorraDor {
 	using Microsoft.Xna.Framework;
 	using Microsoft.Xna.Framework.Input;
 	using SyveRa;
-	using SyveRa.Animation;
 
 	/// <summary>
 	/// Fires timed waves of formula-driven bullets for one enemy; the BulletManager drives it

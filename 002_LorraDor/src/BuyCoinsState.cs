@@ -260,7 +260,7 @@ namespace LorraDor
         /// </summary>
         public void FacebookConnect(object sender, EventArgs args)
         {
-            if (m_facebookManager.FBConnectionState == FBConnectionState.Connected)
+            if (m_facebookManager.FBConnectionState == FBConnectionState.CONNECTED)
             {
                 m_facebookManager.ConnectionStateChange -= FacebookConnect;
                 if (m_dataProxy.GetFirstFacebookLogin())

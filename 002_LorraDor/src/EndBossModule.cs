@@ -12,6 +12,11 @@ namespace LorraDor
         [Inject]
         public LevelState m_levelState { private get; set; }
 
+        public override IModule Clone()
+        {
+            throw new System.NotSupportedException();
+        }
+
         public override void OnStart()
         {
             base.OnStart();

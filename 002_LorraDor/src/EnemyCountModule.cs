@@ -11,6 +11,11 @@ namespace LorraDor
         [Inject]
         public Scoring m_scoring { private get; set; }
 
+        public override IModule Clone()
+        {
+            throw new System.NotSupportedException();
+        }
+
         public override void OnStart()
         {
             base.OnStart();

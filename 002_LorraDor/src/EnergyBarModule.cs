@@ -32,6 +32,11 @@ public class EnergyBarModule : Module
     float m_maxEnergy;
     #endregion
     #region methods
+    public override IModule Clone()
+    {
+        throw new System.NotSupportedException();
+    }
+
     public override void Initialize()
     {
         base.Initialize();

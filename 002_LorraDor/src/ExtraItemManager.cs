@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using SyveRa;
-using SyveRa.PartSystem;
 using Microsoft.Xna.Framework;
 
 namespace LorraDor

@@ -63,6 +63,11 @@ public class FlickerBackgroundModule : Module
         m_textures = new List<BelbedorTexture2D>();
     }
 
+    public override IModule Clone()
+    {
+        throw new NotSupportedException();
+    }
+
     public override void Initialize()
     {
         base.Initialize();

@@ -75,6 +75,17 @@ namespace LorraDor
             return m_hasFinished;
         }
 
+        /// <summary>
+        /// LoadGameData runs in one go, so there is nothing to step or draw while it loads.
+        /// </summary>
+        public void Update()
+        {
+        }
+
+        public void Draw()
+        {
+        }
+
         public void LoadGameData()
         {
             m_runnerParamterProxy.Initialize();

@@ -104,7 +104,7 @@ namespace LorraDor
         /// </summary>
         public void GetFacebookScores()
         {
-            if (m_facebookManager.FBConnectionState == FBConnectionState.CONNECTED_INITIALIZED)
+            if (m_facebookManager.FBConnectionState == FBConnectionState.CONNECTED)
             {
                 var friendsScoresList = new List<KeyValuePair<string, long>>();
 
@@ -223,7 +223,7 @@ namespace LorraDor
             if (m_leaderboardMode == LeaderboardMode.Friends)
             {
                 // Friends mode waits for the Facebook connection; global mode always draws.
-                ready = m_facebookManager.FBConnectionState == FBConnectionState.CONNECTED_INITIALIZED;
+                ready = m_facebookManager.FBConnectionState == FBConnectionState.CONNECTED;
             }
 
             if (ready)
@@ -293,7 +293,7 @@ namespace LorraDor
             {
                 if (m_leaderboardMode == LeaderboardMode.Friends)
                 {
-                    if (m_facebookManager.FBConnectionState == FBConnectionState.CONNECTED_INITIALIZED)
+                    if (m_facebookManager.FBConnectionState == FBConnectionState.CONNECTED)
                     {
                         m_friendScoresRead = true;
                         RequestFriendScores();
@@ -372,13 +372,13 @@ namespace LorraDor
         {
             m_dialog.ClearWidgets();
 
-            if (m_facebookManager.FBConnectionState == FBConnectionState.DISCONNECTED)
+            if (m_facebookManager.FBConnectionState == FBConnectionState.NOT_CONNECTED)
             {
                 m_dialog.SetItem(0, 0, "You have to login", 0);
                 m_dialog.SetItem(1, 1, "to Facebook first.", 0);
                 return;
             }
-            if (m_facebookManager.FBConnectionState != FBConnectionState.CONNECTED_INITIALIZED)
+            if (m_facebookManager.FBConnectionState != FBConnectionState.CONNECTED)
             {
                 // Lets Update retry the request once the connection finishes initializing.
                 m_friendScoresRead = false;

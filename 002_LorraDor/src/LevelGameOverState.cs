@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework.Input.Touch;
 using SyveRa;
-using Microsoft.Xna.Framework.Net;
 
 namespace LorraDor
 {

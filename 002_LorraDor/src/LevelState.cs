@@ -621,7 +621,7 @@ namespace LorraDor
                         }
                     }
                 }
-                m_effectManager.Update();
+                m_effectManager.Update(this);
             }
             else if (m_activeSubState == "WaitStart")
             {

@@ -5,7 +5,6 @@ using System.Text;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -257,14 +256,14 @@ namespace LorraDor
             
             // When already connected, the widgets are filled a second time so the highscore rows
             // show right away instead of waiting for the connection event.
-            if (m_facebookManager.FBConnectionState == FBConnectionState.Connected)
+            if (m_facebookManager.FBConnectionState == FBConnectionState.CONNECTED)
             {
                 UpdateFacebookWidgets();
             }
             
             m_facebookManager.ConnectionStateChange += delegate(object sender, EventArgs args)
                 {
-                    if ( m_facebookManager.FBConnectionState == FBConnectionState.Connected )
+                    if ( m_facebookManager.FBConnectionState == FBConnectionState.CONNECTED )
                     {
                         UpdateFacebookWidgets();
                     }
@@ -325,7 +324,7 @@ namespace LorraDor
         /// </summary>
         public void FirstTimeFacebookConnect(object sender, EventArgs args)
         {
-            if (m_facebookManager.FBConnectionState == FBConnectionState.Connected)
+            if (m_facebookManager.FBConnectionState == FBConnectionState.CONNECTED)
             {
                 m_facebookManager.ConnectionStateChange -= FirstTimeFacebookConnect;
                 if (m_dataProxy.GetFirstFacebookLogin())
@@ -348,7 +347,7 @@ namespace LorraDor
         {
             base.Update();
 
-            if (m_facebookManager.FBConnectionState == FBConnectionState.Connected)
+            if (m_facebookManager.FBConnectionState == FBConnectionState.CONNECTED)
             {
                 m_facebookResponse = m_facebookManager.UserName + " has " + m_facebookManager.Friends.Count + " friends";
             }
@@ -610,7 +609,7 @@ namespace LorraDor
         /// Back on the main menu deactivates this state to close the game instead of going to an
         /// earlier page.
         /// </summary>
-        protected override void BackButtonAction()
+        public override void BackButtonAction()
         {
             // Close game
             Active = false;
@@ -689,13 +688,13 @@ namespace LorraDor
 
             else if (buttonName == "button_facebook")
             {
-                // The Facebook button only starts a connect from Disconnected. While a connection
+                // The Facebook button only starts a connect from NOT_CONNECTED. While a connection
                 // is already in progress, taps do nothing.
                 if (!m_sysIndependent.IsInternetConnected())
                 {
                     m_timedMessage.Display("No Internet Connection!");
                 }
-                else if (m_facebookManager.FBConnectionState == FBConnectionState.Disconnected)
+                else if (m_facebookManager.FBConnectionState == FBConnectionState.NOT_CONNECTED)
                 {
                     m_facebookManager.Connect();
                 }
@@ -804,9 +803,9 @@ namespace LorraDor
         {
             bool facebookLoggedIn = false;
             GameMode mode = m_dataProxy.GetGametMode();
-            // Any state other than Disconnected counts as logged in, so the rows appear while a
+            // Any state other than NOT_CONNECTED counts as logged in, so the rows appear while a
             // connection is still being set up.
-            facebookLoggedIn = (m_facebookManager.FBConnectionState != FBConnectionState.Disconnected);
+            facebookLoggedIn = (m_facebookManager.FBConnectionState != FBConnectionState.NOT_CONNECTED);
 
             m_widgets["index_1"].Enable = facebookLoggedIn;
             m_widgets["index_2"].Enable = facebookLoggedIn;

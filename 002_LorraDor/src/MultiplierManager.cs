@@ -326,7 +326,7 @@ namespace LorraDor
 			// The decay runs only in the normal attack state, so the multiplier holds during a
 			// burst. FinishVoltage restarts the decay timer so that the time spent in the burst is
 			// not charged all at once.
-			if (m_attackStateManager.AttackState == AttackStateManager.ATTACK_STATE.NORMAL)
+			if (m_attackStateManager.AttackState == AttackState.Shoot)
 			{
 				float elapsedDecreaseTime = m_gameTime.GetLevelTime() - m_lastDecreaseTime;
 

@@ -141,7 +141,7 @@ namespace LorraDor
             m_saveData.FirstFacebookLogin = true;
             m_saveData.FirstRating = true;
             m_saveData.FirstFriendInvite = true;
-            m_saveData.ScorePublishPermit = FacebookPublishPermit.Denied;
+            m_saveData.ScorePublishPermit = FacebookPublishPermit.NOT_GRANTED;
             DoSaveGame();
         }
 

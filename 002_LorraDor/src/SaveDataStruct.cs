@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Microsoft.Xna.Framework.GamerServices;
 using SyveRa;
 
 namespace LorraDor

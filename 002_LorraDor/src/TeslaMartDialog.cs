@@ -184,7 +184,7 @@ namespace LorraDor
 				m_kernelWrapper.GetKernel().InjectProperties(button);
 				button.SetCenterSize(p1.X, p1.Y, sp.X, sp.Y);
 				button.Name = "item_"+i.ToString();
-				button.TextOrientation = TextOrientation.CENTERED;
+				button.TextOrientation = TextOrientation.Center;
 				button.Font = "defaultFont"; 
 				button.TextColor = Color.Black;
 				button.Label = null;

@@ -48,6 +48,11 @@ public class VoltageShootModule : Module
         return m_positionProp.Value;
     }
 
+    public override IModule Clone()
+    {
+        throw new System.NotSupportedException();
+    }
+
     public override void Initialize()
     {
         base.Initialize();

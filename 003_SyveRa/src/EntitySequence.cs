@@ -68,7 +68,7 @@ namespace SyveRa
             return newModuleName;
         }
 
-        Modifiers.Vector2Path m_positionModifier;
+        Vector2Path m_positionModifier;
         Microsoft.Xna.Framework.Vector2 m_originalOffset;
         bool m_originalMirror;
 
@@ -126,11 +126,11 @@ namespace SyveRa
             // the offset and mirror target.
             m_modifiers.Add(modifier.Guid, modifier);
 
-            if (modifier is Modifiers.Vector2Path)
+            if (modifier is Vector2Path)
             {
-                if ((modifier as Modifiers.Vector2Path).PropertyName == "position")
+                if ((modifier as Vector2Path).PropertyName == "position")
                 {
-                    m_positionModifier = modifier as Modifiers.Vector2Path;
+                    m_positionModifier = modifier as Vector2Path;
                     m_originalOffset = m_positionModifier.Offset;
                     m_originalMirror = m_positionModifier.Mirror;
                 }

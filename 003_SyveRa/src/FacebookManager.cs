@@ -7,7 +7,6 @@ using System.Runtime;
 using System.Collections.Generic;
 using Com.Facebook;
 using Com.Facebook.Widget;
-using BelbedorCore;
 using Microsoft.Xna.Framework;
 
 namespace SyveRa
@@ -121,6 +120,9 @@ namespace SyveRa
         public string AppId { get; set; }
 
         public bool Ready { get { return m_ready; } }
+
+        // The Graph API address: FACEBOOK_GRAPH_URL when set, else the real one.
+        private string m_graphUrl { get { return Environment.GetEnvironmentVariable("FACEBOOK_GRAPH_URL") ?? "https://graph.facebook.com/"; } }
 
         private string m_userId;
         private Dictionary<string, FriendStruct> m_friends;
@@ -317,7 +319,7 @@ namespace SyveRa
                 // HighScore is raised when the queued step runs, not when SetScore is called, so
                 // two quick calls before Update can both pass the check.
                 HighScore = score;
-                string requestString = "https://graph.facebook.com/" + m_userId + "/scores?access_token=" + AccessToken;
+                string requestString = m_graphUrl + m_userId + "/scores?access_token=" + AccessToken;
 
                 Dictionary<string, string> postData = new Dictionary<string, string>();
                 postData.Add("score", score.ToString());
@@ -329,14 +331,14 @@ namespace SyveRa
 
         public void RequestUserInfo()
         {
-            string requestString = "https://graph.facebook.com/me?access_token=" + AccessToken;
+            string requestString = m_graphUrl + "me?access_token=" + AccessToken;
             DoRequest(requestString);
         }
 
         public void RequestFriends()
         {
             // "installed" is requested so that GetFriends can mark which friends have joined.
-            string requestString = "https://graph.facebook.com/me/friends?access_token=" + AccessToken + "&fields=name,installed";
+            string requestString = m_graphUrl + "me/friends?access_token=" + AccessToken + "&fields=name,installed";
             DoRequest(requestString);
         }
 
@@ -447,14 +449,14 @@ namespace SyveRa
                 };
                 // Scores are read for the whole application, then filtered to the player and known
                 // friends below.
-                string requestString = "https://graph.facebook.com/" + AppId + "/scores?access_token=" + AccessToken;
+                string requestString = m_graphUrl + AppId + "/scores?access_token=" + AccessToken;
                 DoRequest(requestString);
             });
         }
 
         public void RequestApprequests()
         {
-            string requestString = "https://graph.facebook.com/me/apprequests?access_token=" + AccessToken;
+            string requestString = m_graphUrl + "me/apprequests?access_token=" + AccessToken;
             DoRequest(requestString);
         }
 

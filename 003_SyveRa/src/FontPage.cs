@@ -1,9 +1,3 @@
-using OpenTK;
-using OpenTK.Graphics;
-using OpenTK.Graphics.ES20;
-using GL_ = OpenTK.Graphics.ES20.GL;
-using All = OpenTK.Graphics.ES20.All;
-
 namespace SyveRa
 {
 	/// <summary>

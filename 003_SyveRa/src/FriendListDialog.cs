@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using OpenTK.Graphics.ES11;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input.Touch;

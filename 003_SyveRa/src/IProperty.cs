@@ -5,66 +5,45 @@ using Microsoft.Xna.Framework;
 namespace SyveRa
 {
     /// <summary>
-    /// Named value read from XML. Reset returns it to the value captured at parse time.
+    /// Named value read from XML, readable and writable as an object through IWritableValue.
+    /// Reset returns it to the value captured at parse time.
     /// </summary>
-    public interface IProperty
+    public interface IProperty : IWritableValue
     {
-        string Name { get; set; }
+        new string Name { get; set; }
         bool Active { get; set; }
-        void Parse(XElement node);
-        bool SetValueByString(string stringValue);
-        IProperty Clone();
-        void Reset();
-    }
-
-    public abstract class Property : IProperty
-    {
-        protected string m_name;
-        protected bool m_active;
-
-        public Property() { }
-
-        public Property(IProperty p)
-        {
-            m_name = p.Name;
-            m_active = p.Active;
-
-        }
-
-        public abstract object GetValue();
-        public abstract void SetValue(object property);
-        public string Name { get { return m_name; } set { } }
-        public bool Active { get { return m_active; } set { m_active = value; } }
-
-        public Property(XElement node)
-        {
-            Parse(node);
-        }
-        public virtual void Parse(XElement node)
-        {
-            // The name and active attributes are required. A missing one throws on the null Value
-            // access, and active must parse as a boolean.
-            m_name = node.Attribute("name").Value;
-            m_active = bool.Parse(node.Attribute("active").Value);
-        }
-
-        public virtual bool SetValueByString(string stringValue)
-        {
-            return false;
-        }
-
-        public virtual void Reset()
-        {
-        }
 
         /// <summary>
-        /// The base version hands back the same instance. Subclasses override it to get an
-        /// independent copy.
+        /// Indicates that instance is not allowed to be modified.
         /// </summary>
-        public virtual IProperty Clone()
-        {
-            return this;
-        }
+        bool IsConst { get; set; }
+
+        /// <summary>
+        /// Makes a deep copy of this instance.
+        /// </summary>
+        IProperty Clone();
+
+        /// <summary>
+        /// Parses the properties xml data structure.
+        /// </summary>
+        /// <param name="node"></param>
+        void Parse(XElement node);
+
+        /// <summary>
+        /// Sets variadic properties to 0 (zero). Properties are allowed to have an expression-value, so this value indicates the value from minValue to maxValue.
+        /// </summary>
+        void Reset();
+
+        /// <summary>
+        /// Sets the value of this property by its string representation.
+        /// </summary>
+        /// <param name="stringValue"></param>
+        bool SetValueByString(string stringValue);
+
+        /// <summary>
+        /// Sets the value from an object; the runtime type must match GetValueType.
+        /// </summary>
+        void SetValue(object v);
     }
 
     public class StringProperty : Property
@@ -95,8 +74,7 @@ namespace SyveRa
         }
 
         /// <summary>
-        /// The base constructor calls the virtual Parse, so Parse already sets the value. These
-        /// lines set it again.
+        /// The base constructor reads the name and const attributes; these lines read the value.
         /// </summary>
         public StringProperty(XElement node):base(node)
         {

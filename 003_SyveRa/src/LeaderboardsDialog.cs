@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using OpenTK.Graphics.ES11;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input.Touch;
@@ -146,7 +145,7 @@ namespace SyveRa
             m_scoresRead = false;
             m_scoresDisplayed = false;
 			
-			if(m_facebookManager.FBConnectionState == FBConnectionState.DISCONNECTED) {
+			if(m_facebookManager.FBConnectionState == FBConnectionState.NOT_CONNECTED) {
 				m_facebookManager.Connect();
 			} else {
 				m_facebookManager.GetHighscores();

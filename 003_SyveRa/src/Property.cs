@@ -8,7 +8,7 @@ namespace SyveRa
 {	
 	/// <summary>
 	/// Setting backed by an XML element whose "value" attribute holds the stored text; Write
-	/// updates that attribute.
+	/// updates that attribute. "const" and "active" are optional attributes.
 	/// </summary>
 	public abstract class Property : IProperty, IWritableValue
 	{
@@ -16,6 +16,7 @@ namespace SyveRa
 		
 		protected String m_name;
 		protected bool m_isConst;
+		protected bool m_active;
 		
 		public abstract IProperty Clone();
 		public abstract object GetValue();
@@ -33,6 +34,12 @@ namespace SyveRa
 			set { m_isConst = value; }
 		}
 		
+		public bool Active
+		{
+			get { return m_active; } 
+			set { m_active = value; }
+		}
+		
 		public Property() 
 		{
 			m_name = "";
@@ -42,6 +49,7 @@ namespace SyveRa
 		{
 			m_name = p.Name;
 			m_isConst = p.IsConst;
+			m_active = p.Active;
 		}
 		
 		public Property(XElement node)
@@ -65,6 +73,13 @@ namespace SyveRa
 				// A missing "const" attribute makes the property constant, so base Reset leaves it
 				// unchanged.
 				m_isConst = true;
+			}
+			
+			// "active" is optional too; without it the property stays inactive.
+			var activeAttribute = node.Attribute("active");
+			if (activeAttribute != null)
+			{
+				m_active = bool.Parse(activeAttribute.Value);
 			}
 		}
 

@@ -71,6 +71,7 @@ namespace SyveRa
 			m_singletons.Add(typeof(ICollisionMapManager), null);
 			m_singletons.Add(typeof(ParameterProcessor), null);
 			m_singletons.Add(typeof(GuiManager), null);
+			m_singletons.Add(typeof(FacebookManager), null);
         }
 
         /// <summary>
@@ -95,7 +96,7 @@ namespace SyveRa
                 object[] attributes = property.GetCustomAttributes(true);
                 // Only the first attribute is checked. Another attribute placed before Inject
                 // makes the property go unfilled.
-                if (attributes.Length > 0 && attributes[0] is InjectAttribute)
+                if (attributes.Length > 0 && (attributes[0] is InjectAttribute || attributes[0] is Ninject.InjectAttribute))
                 {
                     Type propType = property.PropertyType;
                     var t = this.GetType();
@@ -147,6 +148,8 @@ namespace SyveRa
             else if (type == typeof(BelbedorSpriteBatch)) obj = new BelbedorSpriteBatch();
             else if (type == typeof(BelbedorFont)) obj = new BelbedorFont();
             else if (type == typeof(GuiManager)) obj = new GuiManager();
+            else if (type == typeof(FacebookManager)) obj = new FacebookManager();
+            else if (type == typeof(ApprequestDialog)) obj = new ApprequestDialog();
 			else if (type == typeof(IAccelerometerControl)) obj = new AccelerometerControl();
 
             else if (type == typeof(IEntityRepository)) obj = new EntityRepository();
@@ -173,8 +176,6 @@ namespace SyveRa
 			else if (type == typeof(ParameterProcessor)) obj = new ParameterProcessor();
 			
 			else if (type == typeof(IAnimation)) obj = new Animation();
-			else if (type == typeof(Playback)) obj = new Playback();
-			else if (type == typeof(EditorRepository)) obj = new EditorRepository();
 			else if (type == typeof(Canvas)) obj = new Canvas();
 			else if (type == typeof(LayerManager)) obj = new LayerManager();
 			else if (type == typeof(PainterContext)) obj = new PainterContext();
@@ -294,6 +295,7 @@ namespace SyveRa
 				if(className == "TouchXYMovement") obj = new TouchXYMovement();
 				if(className == "TouchXMovement") obj = new TouchXMovement();
 				if(className == "Vector2Path") obj = new Vector2Path();
+				if(className == "FollowModifier") obj = new FollowModifier();
 			}
 			else if(type == typeof(IProperty))
 			{

@@ -2,7 +2,6 @@ using System;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 
@@ -126,7 +125,7 @@ namespace SyveRa
 			return new Tinject();
 		}
 
-		protected override void Update(GameTime gameTime)
+		protected override void Update(Microsoft.Xna.Framework.GameTime gameTime)
         	{
 			// Exit only requests shutdown, so this frame's update still runs.
 			if (m_game.GameFinished())
@@ -143,7 +142,7 @@ namespace SyveRa
             		}
         	}
 
-        	protected override void Draw(GameTime gameTime)
+        	protected override void Draw(Microsoft.Xna.Framework.GameTime gameTime)
         	{
 			m_graphicsManager.GraphicsDevice.Clear(Color.Black);
 
