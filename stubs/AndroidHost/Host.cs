@@ -1,0 +1,123 @@
+// Stand-in for Android itself: it creates the app's MainLauncher activity, runs its lifecycle, drives the game's
+// frames at about 60 a second of wall-clock time and hands it the device input, one event a line:
+// tap X Y, down X Y, move X Y, up X Y, back, wait MS, quit. End of input, quit or the game's exit ends the run.
+using System;
+using Stopwatch = System.Diagnostics.Stopwatch;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Android.App;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Microsoft.Xna.Framework.Input.Touch;
+
+namespace AndroidHost
+{
+    public static class Host
+    {
+        const double FrameMs = 1000.0 / 60.0;
+        const int Finger = 1;
+
+        static Stopwatch s_clock = new Stopwatch();
+        static double s_next;
+
+        public static int Main(string[] args)
+        {
+            Run(Console.In);
+            return 0;
+        }
+
+        /// <summary>
+        /// Runs the app from its launch to the end of the input; returns the activity for a look at what it left.
+        /// </summary>
+        public static Activity Run(TextReader input)
+        {
+            Type launcher = typeof(LorraDor.Activity1).Assembly.GetTypes().First(t =>
+                t.GetCustomAttributes<ActivityAttribute>().Any(a => a.MainLauncher));
+            Activity activity = (Activity)System.Activator.CreateInstance(launcher);
+
+            activity.PerformCreate(null);
+            activity.PerformStart();
+            activity.PerformResume();
+
+            Game game = ((AndroidGameActivity)activity).Game;
+            s_clock.Restart();
+            s_next = 0;
+            string line;
+            while (!game.ExitRequested && (line = input.ReadLine()) != null)
+            {
+                string[] word = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                if (word.Length == 0)
+                {
+                    continue;
+                }
+                if (word[0] == "quit")
+                {
+                    break;
+                }
+                Handle(game, word);
+            }
+
+            activity.PerformPause();
+            activity.PerformStop();
+            activity.PerformDestroy();
+            return activity;
+        }
+
+        static void Handle(Game game, string[] word)
+        {
+            Vector2 at = word.Length > 2 ? new Vector2(float.Parse(word[1]), float.Parse(word[2])) : Vector2.Zero;
+            switch (word[0])
+            {
+                case "tap":
+                    TouchPanel.Press(Finger, at);
+                    Frames(game, 3);
+                    TouchPanel.Release(Finger, at);
+                    Frames(game, 2);
+                    break;
+                case "down":
+                    TouchPanel.Press(Finger, at);
+                    Frames(game, 1);
+                    break;
+                case "move":
+                    TouchPanel.Move(Finger, at);
+                    Frames(game, 1);
+                    break;
+                case "up":
+                    TouchPanel.Release(Finger, at);
+                    Frames(game, 1);
+                    break;
+                case "back":
+                    GamePad.BackButton = ButtonState.Pressed;
+                    Frames(game, 2);
+                    GamePad.BackButton = ButtonState.Released;
+                    Frames(game, 1);
+                    break;
+                case "wait":
+                    Frames(game, (int)Math.Ceiling(int.Parse(word[1]) / FrameMs));
+                    break;
+                default:
+                    Console.Error.WriteLine("AndroidHost: unknown input " + string.Join(" ", word));
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Runs frames, one every 1/60 s of the wall clock.
+        /// </summary>
+        static void Frames(Game game, int count)
+        {
+            for (int i = 0; i < count && !game.ExitRequested; i++)
+            {
+                game.Tick();
+                s_next = Math.Max(s_next + FrameMs, s_clock.Elapsed.TotalMilliseconds);
+                int sleep = (int)(s_next - s_clock.Elapsed.TotalMilliseconds);
+                if (sleep > 0)
+                {
+                    Thread.Sleep(sleep);
+                }
+            }
+        }
+    }
+}

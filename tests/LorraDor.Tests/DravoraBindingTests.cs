@@ -1,0 +1,64 @@
+using System.Collections.Generic;
+using Android.OS;
+using Android.Runtime;
+using Dravora.Console.Api;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace LorraDor.Tests
+{
+    /// <summary>
+    /// Jobs 21 and 22: the console SDK binding, through the JNI stand-in, reaching the SDK's Java side (stubs/Dravora.Java).
+    /// </summary>
+    public class DravoraBindingTests
+    {
+        class Listener : Java.Lang.Object, IDravoraResponseListener
+        {
+            public string Answer;
+            public Java.Lang.Object Result;
+
+            public void OnCancel() { Answer = "cancel"; }
+            public void OnFailure(int errorCode, string errorMessage, Bundle optionalData) { Answer = "failure"; }
+            public void OnSuccess(Java.Lang.Object result) { Answer = "success"; Result = result; }
+        }
+
+        // job 21: no console controller attached, so the pad keeps the gamepad state
+        [Fact]
+        public void ConsolePadKeepsGamePadStateWithoutController()
+        {
+            Assert.Null(DravoraController.GetControllerByPlayer(0));
+            var pad = new SyveRa.BelbedorPad();
+            pad.Update();
+            Assert.Equal(GamePad.GetState(PlayerIndex.One), pad.State);
+        }
+
+        // job 22: the store stand-in answers through the binding; game data is kept
+        [Fact]
+        public void FacadeAnswersProductsUnpaidPurchaseNoReceiptsAndKeepsGameData()
+        {
+            DravoraFacade facade = DravoraFacade.Instance;
+            facade.Init(new Android.App.Activity(), "test-developer");
+            Assert.True(facade.IsInitialized);
+
+            var products = new Listener();
+            facade.RequestProductList(new List<Purchasable> { new Purchasable("coins_1000") }, products);
+            var list = products.Result.JavaCast<JavaList<Product>>();
+            Assert.Equal("success", products.Answer);
+            Assert.Single(list);
+            Assert.Equal("coins_1000", list[0].Identifier);
+
+            var purchase = new Listener();
+            facade.RequestPurchase(new Purchasable("coins_1000"), purchase);
+            Assert.Equal("cancel", purchase.Answer);
+
+            var receipts = new Listener();
+            facade.RequestReceipts(receipts);
+            Assert.Empty(new DravoraEncryptionHelper().ParseJSONReceiptResponse((string)receipts.Result.JavaCast<Java.Lang.String>()));
+
+            facade.PutGameData("level", "3");
+            Assert.Equal("3", facade.GetGameData("level"));
+            Assert.Equal("3", facade.AllGameData["level"]);
+        }
+    }
+}
