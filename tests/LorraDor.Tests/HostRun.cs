@@ -25,20 +25,75 @@ namespace LorraDor.Tests
         public Activity Activity;
         public string Output;
 
-        public HostRun(params string[] input)
+        /// <summary>
+        /// Each step is an input line, or a function that gives one when the host reads it (so it can look at
+        /// the running game first, e.g. <see cref="Tap"/>).
+        /// </summary>
+        public HostRun(params object[] input)
         {
             TextWriter console = Console.Out;
             StringWriter output = new StringWriter();
             Console.SetOut(TextWriter.Synchronized(output));
             try
             {
-                Activity = AndroidHost.Host.Run(new StringReader(string.Join("\n", input)));
+                Activity = AndroidHost.Host.Run(new Steps(this, input));
             }
             finally
             {
                 Console.SetOut(console);
             }
             Output = output.ToString();
+        }
+
+        class Steps : TextReader
+        {
+            HostRun m_run;
+            object[] m_steps;
+            int m_next;
+
+            public Steps(HostRun run, object[] steps)
+            {
+                m_run = run;
+                m_steps = steps;
+            }
+
+            public override string ReadLine()
+            {
+                if (m_next == m_steps.Length)
+                {
+                    return null;
+                }
+                object step = m_steps[m_next++];
+                Func<HostRun, string> ask = step as Func<HostRun, string>;
+                return ask != null ? ask(m_run) : (string)step;
+            }
+        }
+
+        /// <summary>
+        /// A tap on the centre of the named button of the top dialog, else of the active state.
+        /// </summary>
+        public static Func<HostRun, string> Tap(string button)
+        {
+            return run =>
+            {
+                System.Collections.Generic.List<IGameState> chain = new System.Collections.Generic.List<IGameState>();
+                for (IGameState state = run.ActiveState; state != null && !chain.Contains(state); state = state.MessageDialogState)
+                {
+                    chain.Insert(0, state);
+                }
+                TouchRectButton found = null;
+                foreach (IGameState state in chain)
+                {
+                    MenuPageState page = state as MenuPageState;
+                    if (found == null && page != null && page.Buttons.ContainsKey(button) && page.Buttons[button].Enable)
+                    {
+                        found = page.Buttons[button];
+                    }
+                }
+                Assert.True(found != null, "no button " + button);
+                Microsoft.Xna.Framework.Rectangle r = found.Rectangle;
+                return "tap " + (r.X + r.Width / 2) + " " + (r.Y + r.Height / 2);
+            };
         }
 
         public static void DeleteSaveData()
@@ -54,7 +109,7 @@ namespace LorraDor.Tests
         {
             get
             {
-                Game game = ((AndroidGameActivity)Activity).Game;
+                Game game = ((AndroidGameActivity)(Activity ?? Game.Activity)).Game;
                 return (Tinject)typeof(XnaGameWrapper).GetField("m_tinject", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
             }
         }
