@@ -66,18 +66,14 @@ namespace SyveRa
         {
         }
 
-        /// <summary>
-        /// Color holds its four channel bytes red to alpha, the canvas' pixel layout.
-        /// </summary>
-        public unsafe void FillColor(Color color)
+        public void FillColor(Color color)
         {
-            byte* channels = (byte*)&color;
             for (int offset = 0; offset < m_paintCanvas.Length; offset += 4)
             {
-                m_paintCanvas[offset] = channels[0];
-                m_paintCanvas[offset + 1] = channels[1];
-                m_paintCanvas[offset + 2] = channels[2];
-                m_paintCanvas[offset + 3] = channels[3];
+                m_paintCanvas[offset] = color.R;
+                m_paintCanvas[offset + 1] = color.G;
+                m_paintCanvas[offset + 2] = color.B;
+                m_paintCanvas[offset + 3] = color.A;
             }
             m_dirty = true;
         }

@@ -5,10 +5,10 @@ namespace Microsoft.Xna.Framework
 {
     public struct Color
     {
-        internal byte R;
-        internal byte G;
-        internal byte B;
-        internal byte A;
+        public byte R;
+        public byte G;
+        public byte B;
+        public byte A;
 
         public Color(int r, int g, int b)
             : this(r, g, b, 255)
