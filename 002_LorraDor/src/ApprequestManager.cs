@@ -103,7 +103,7 @@ namespace LorraDor
 					}
 				}
 				foreach ( var friend in m_facebookManager.Friends ) {
-					if ( m_dataProxy.CheckSendCreditReady( friend.Value.Id ) && !friend.Value.Joined ) {
+					if ( m_dataProxy.CheckSendCreditReady( friend.Value.Name ) && !friend.Value.Joined ) {
 						list.Add ( friend.Value.Id );
 					}
 				}

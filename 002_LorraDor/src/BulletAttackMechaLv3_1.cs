@@ -142,6 +142,7 @@ namespace LorraDor
 		public void OnAttackEnd()
 		{
 			m_enemy.Dead = true;
+			m_bulletSequence.Active = false;
 			m_formulaModule1.OnEnd();
 			m_formulaModule2.OnEnd();
 			m_formulaModule3.OnEnd();
@@ -188,6 +189,7 @@ namespace LorraDor
 		// IBulletAttacker
 		public virtual void StartShoot()
 		{
+			m_bulletSequence.Active = true;
 			m_formulaModule1.OnStart();
 			m_formulaModule2.OnStart();
 			m_formulaModule3.OnStart();

@@ -262,12 +262,9 @@ namespace LorraDor
 
         }
 
-        /// <summary>
-        /// Always returns false, whatever SetSaveArea has stored.
-        /// </summary>
         public bool GetSaveArea()
         {
-            return false;
+            return m_saveDataManager.SaveData.SaveArea;
         }
 
         public void SetSaveArea(bool saveArea)

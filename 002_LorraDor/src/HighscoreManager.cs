@@ -41,6 +41,9 @@ namespace LorraDor
 
         private StringBuilder m_friendIds;
 
+        // The handlers of the requests sent, in the order sent: each answer goes to the oldest one.
+        private Queue<SimpleDBResponseEventHandler<object, ResponseEventArgs>> m_responseHandlers;
+
         public HighscoreManager()
         {
             m_globalHighscoreArcade     = new List<HighscoreStruct>();
@@ -52,6 +55,7 @@ namespace LorraDor
             m_playerHighscore           = new HighscoreStruct();
             
             m_friendIds = new StringBuilder(4096);
+            m_responseHandlers = new Queue<SimpleDBResponseEventHandler<object, ResponseEventArgs>>();
             
             m_playerScoreRead = false;
         }
@@ -60,6 +64,15 @@ namespace LorraDor
         {
             m_sdb = AWSClientFactory.CreateAmazonSimpleDBClient("YOUR_AWS_ACCESS_KEY_ID", "YOUR_AWS_SECRET_ACCESS_KEY");
             m_domainName = "TeslaPunkScores";
+            m_sdb.OnSimpleDBResponse += (sender, args) =>
+            {
+                SimpleDBResponseEventHandler<object, ResponseEventArgs> handler;
+                lock (m_responseHandlers)
+                {
+                    handler = m_responseHandlers.Dequeue();
+                }
+                handler(sender, args);
+            };
 
             m_facebookManager.ConnectionStateChange += delegate(object sender, EventArgs e)
                                                   {
@@ -68,6 +81,18 @@ namespace LorraDor
                                                           LoadPlayerScore();
                                                       }
                                                   };
+        }
+
+        /// <summary>
+        /// The client answers each request once, in the order sent, so the handler waits its turn.
+        /// </summary>
+        private void Send(SimpleDBResponseEventHandler<object, ResponseEventArgs> handler, Action request)
+        {
+            lock (m_responseHandlers)
+            {
+                m_responseHandlers.Enqueue(handler);
+                request();
+            }
         }
 
         public int GetPlayerScore(GameMode mode)
@@ -105,8 +130,6 @@ namespace LorraDor
             SimpleDBResponseEventHandler<object, ResponseEventArgs> handlerSelectPlayer = null;
             handlerSelectPlayer = (sender, args) =>
             {
-                m_sdb.OnSimpleDBResponse -= handlerSelectPlayer;
-
                 var response = args.Response as SelectResponse;
                 if (response != null)
                 {
@@ -152,14 +175,13 @@ namespace LorraDor
                     LoadPlayerScore();
                 }
             };
-            m_sdb.OnSimpleDBResponse += handlerSelectPlayer;
 
             string selectExpression = "SELECT * FROM " +m_domainName+" WHERE itemName()='"+EscapeSelectValue(m_playerHighscore.fbId)+"'";
-            m_sdb.Select (new SelectRequest()
+            Send(handlerSelectPlayer, () => m_sdb.Select (new SelectRequest()
             { 
                 SelectExpression = selectExpression,
                 ConsistentRead = true
-            });
+            }));
         }
         
         public void RequestGlobalHighscore(GameMode mode)
@@ -184,8 +206,6 @@ namespace LorraDor
 
             handlerSelectHighscore = (sender, args) =>
             {
-                m_sdb.OnSimpleDBResponse -= handlerSelectHighscore;
-
                 var response = args.Response as SelectResponse;
                 if (response != null)
                 {
@@ -240,8 +260,7 @@ namespace LorraDor
                 }
             };
           
-            m_sdb.OnSimpleDBResponse += handlerSelectHighscore;
-            m_sdb.Select(new SelectRequest() { SelectExpression = selectExpression, ConsistentRead = true });
+            Send(handlerSelectHighscore, () => m_sdb.Select(new SelectRequest() { SelectExpression = selectExpression, ConsistentRead = true }));
         }
         
         public void RequestFriendsHighscore(GameMode mode)
@@ -303,8 +322,6 @@ namespace LorraDor
 
             handlerSelectHighscore = (sender, args) =>
             {
-                m_sdb.OnSimpleDBResponse -= handlerSelectHighscore;
-
                 var response = args.Response as SelectResponse;
                 if (response != null)
                 {
@@ -364,8 +381,7 @@ namespace LorraDor
                 }
             };
            
-            m_sdb.OnSimpleDBResponse += handlerSelectHighscore;
-            m_sdb.Select (new SelectRequest() { SelectExpression = selectExpression, ConsistentRead = true });
+            Send(handlerSelectHighscore, () => m_sdb.Select (new SelectRequest() { SelectExpression = selectExpression, ConsistentRead = true }));
         }
         
         public void NewScoreArcade(int score)
@@ -408,10 +424,7 @@ namespace LorraDor
             SimpleDBResponseEventHandler<object, ResponseEventArgs> handler = null;
             handler = (senderAmazon, args) =>
             {
-                m_sdb.OnSimpleDBResponse -= handler;
             };
-
-            m_sdb.OnSimpleDBResponse += handler;
 
             string playerId     = m_playerHighscore.fbId;
             string playerName   = m_playerHighscore.fbName;
@@ -436,7 +449,7 @@ namespace LorraDor
                 attribute.Add(new ReplaceableAttribute().WithName("ScoreCasual").WithValue(scoreCasualEncoded).WithReplace(true));
             }
 
-            m_sdb.PutAttributes(request);
+            Send(handler, () => m_sdb.PutAttributes(request));
         }
         
         public List<HighscoreStruct> GetGlobalHighscore(GameMode mode)

@@ -232,7 +232,9 @@ namespace SyveRa
 			}
 			else
 			{
-				m_waitBackButton = false;
+				// Kept while a dialog is open: a Back that closes it in this frame's base.Update
+				// must not act on this page too.
+				m_waitBackButton = (m_messageDialogState.Count > 0);
 			}
 			
 			// Only a single-finger touch event counts, and never while a message dialog is open.

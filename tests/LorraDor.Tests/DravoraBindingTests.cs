@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Android.OS;
 using Android.Runtime;
 using Dravora.Console.Api;
-using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -23,14 +22,23 @@ namespace LorraDor.Tests
             public void OnSuccess(Java.Lang.Object result) { Answer = "success"; Result = result; }
         }
 
-        // job 21: no console controller attached, so the pad keeps the gamepad state
+        // job 21: no console controller attached, so each frame the game's pad keeps the gamepad state (Back held
+        // on the options dialog shows in it; a controller's buttons would replace it)
         [Fact]
         public void ConsolePadKeepsGamePadStateWithoutController()
         {
+            GamePadState held = new GamePadState();
+            new HostRun("wait 3000", HostRun.Tap("button_settings"), "wait 300",
+                (System.Func<HostRun, string>)(run => { GamePad.BackButton = ButtonState.Pressed; return "wait 100"; }),
+                (System.Func<HostRun, string>)(run =>
+                {
+                    held = run.Get<SyveRa.IBelbedorPad>().State;
+                    GamePad.BackButton = ButtonState.Released;
+                    return "wait 100";
+                }),
+                "quit");
             Assert.Null(DravoraController.GetControllerByPlayer(0));
-            var pad = new SyveRa.BelbedorPad();
-            pad.Update();
-            Assert.Equal(GamePad.GetState(PlayerIndex.One), pad.State);
+            Assert.Equal(ButtonState.Pressed, held.Buttons.Back);
         }
 
         // job 22: the store stand-in answers through the binding; game data is kept
