@@ -1,6 +1,7 @@
 // Stand-in for Android itself: it creates the app's MainLauncher activity, runs its lifecycle, drives the game's
 // frames at about 60 a second of wall-clock time and hands it the device input, one event a line:
-// tap X Y, down X Y, move X Y, up X Y, back, wait MS, quit. End of input, quit or the game's exit ends the run.
+// tap X Y, down X Y, move X Y, up X Y, back, wait MS, quit. Down, move and up take the finger as an optional
+// third number (1 when left out), for a second finger on the screen. End of input, quit or the game's exit ends the run.
 using System;
 using Stopwatch = System.Diagnostics.Stopwatch;
 using System.IO;
@@ -17,7 +18,6 @@ namespace AndroidHost
     public static class Host
     {
         const double FrameMs = 1000.0 / 60.0;
-        const int Finger = 1;
 
         static Stopwatch s_clock = new Stopwatch();
         static double s_next;
@@ -68,24 +68,25 @@ namespace AndroidHost
         static void Handle(Game game, string[] word)
         {
             Vector2 at = word.Length > 2 ? new Vector2(float.Parse(word[1]), float.Parse(word[2])) : Vector2.Zero;
+            int finger = word.Length > 3 ? int.Parse(word[3]) : 1;
             switch (word[0])
             {
                 case "tap":
-                    TouchPanel.Press(Finger, at);
+                    TouchPanel.Press(finger, at);
                     Frames(game, 3);
-                    TouchPanel.Release(Finger, at);
+                    TouchPanel.Release(finger, at);
                     Frames(game, 2);
                     break;
                 case "down":
-                    TouchPanel.Press(Finger, at);
+                    TouchPanel.Press(finger, at);
                     Frames(game, 1);
                     break;
                 case "move":
-                    TouchPanel.Move(Finger, at);
+                    TouchPanel.Move(finger, at);
                     Frames(game, 1);
                     break;
                 case "up":
-                    TouchPanel.Release(Finger, at);
+                    TouchPanel.Release(finger, at);
                     Frames(game, 1);
                     break;
                 case "back":

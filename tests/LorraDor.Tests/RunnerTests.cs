@@ -1,0 +1,237 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using SyveRa;
+using Xunit;
+
+namespace LorraDor.Tests
+{
+    /// <summary>
+    /// Steps shared by the runner and TeslaMart tests.
+    /// </summary>
+    static class RunnerSteps
+    {
+        /// <summary>
+        /// The steps, with step lists taken apart.
+        /// </summary>
+        public static object[] Flat(params object[] steps)
+        {
+            List<object> all = new List<object>();
+            foreach (object step in steps)
+            {
+                if (step is IEnumerable && !(step is string))
+                {
+                    all.AddRange(Flat(new List<object>((IEnumerable<object>)step).ToArray()));
+                }
+                else
+                {
+                    all.Add(step);
+                }
+            }
+            return all.ToArray();
+        }
+
+        public static Func<HostRun, string> Do(Action<HostRun> action)
+        {
+            return run =>
+            {
+                action(run);
+                return "wait 0";
+            };
+        }
+
+        /// <summary>
+        /// Waits in 100 ms steps until the condition holds, at most maxMs.
+        /// </summary>
+        public static IEnumerable<object> Until(Func<HostRun, bool> condition, int maxMs)
+        {
+            for (int i = 0; i < maxMs / 100; i++)
+            {
+                yield return (Func<HostRun, string>)(run => condition(run) ? "wait 0" : "wait 100");
+            }
+        }
+
+        public static bool InSub(HostRun run, string subState)
+        {
+            return run.ActiveState is RunnerState && run.Get<RunnerState>().ActiveSubState == subState;
+        }
+
+        /// <summary>
+        /// The run is loaded and plays, no dialog over it.
+        /// </summary>
+        public static bool Playing(HostRun run)
+        {
+            return run.ActiveState is RunnerState && run.Get<RunnerLoader>().Finished()
+                && string.IsNullOrEmpty(run.Get<RunnerState>().ActiveSubState) && run.Get<RunnerState>().Distance > 0;
+        }
+
+        /// <summary>
+        /// From the start: the menu, a tap on the casual console (a second one if the first only opened it),
+        /// until the run plays.
+        /// </summary>
+        public static IEnumerable<object> StartRun()
+        {
+            yield return "wait 3000";
+            yield return HostRun.Tap("screen_casual");
+            yield return "wait 1500";
+            yield return (Func<HostRun, string>)(run => run.ActiveState is RunnerState ? "wait 0" : HostRun.Tap("screen_casual")(run));
+            foreach (object step in Until(Playing, 10000))
+            {
+                yield return step;
+            }
+        }
+
+        /// <summary>
+        /// The dialog on top of the active state.
+        /// </summary>
+        public static MenuPageState Top(HostRun run)
+        {
+            IGameState state = run.ActiveState;
+            while (state.MessageDialogState != null && state.MessageDialogState != state)
+            {
+                state = state.MessageDialogState;
+            }
+            return state as MenuPageState;
+        }
+
+        public static string Text(HostRun run, string widget)
+        {
+            return ((TextPanel)Top(run).Widgets[widget]).Text;
+        }
+
+        public static object Private(object target, string member)
+        {
+            Type type = target.GetType();
+            PropertyInfo property = type.GetProperty(member, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+            if (property != null)
+            {
+                return property.GetGetMethod(true).Invoke(target, null);
+            }
+            return type.GetField(member, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+        }
+    }
+
+    /// <summary>
+    /// Runner (casual) mode, job 10: the run, its boss attacks, game over, restart.
+    /// </summary>
+    public class RunnerTests
+    {
+        static bool Firing(HostRun run, Type module)
+        {
+            BulletManager bullets = run.Get<BulletManager>();
+            foreach (object m in (IList)RunnerSteps.Private(bullets, "m_modules"))
+            {
+                if (m.GetType() == module && bullets.BulletCount > 0)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        // job 10: the casual console starts a run; the ship shoots the rows and collects coins until it dies;
+        // the game-over dialog shows distance, best and coins, which are saved; restart starts a new run
+        [Fact]
+        public void CasualRunEndsInGameOverThatSavesAndRestarts()
+        {
+            HostRun.DeleteSaveData();
+            int distance = 0, coins = 0, restartedDistance = -1;
+            string[] texts = null;
+            long savedBest = 0;
+            int savedCoins = -1;
+            HostRun run = new HostRun(RunnerSteps.Flat(
+                RunnerSteps.StartRun(),
+                RunnerSteps.Until(r => RunnerSteps.InSub(r, "GameOver"), 60000),
+                "wait 300",
+                RunnerSteps.Do(r =>
+                {
+                    distance = r.Get<RunnerState>().Distance;
+                    coins = r.Get<RunnerState>().NumOfCoins;
+                    texts = new[] { RunnerSteps.Text(r, "score"), RunnerSteps.Text(r, "hiscore"), RunnerSteps.Text(r, "coin_count") };
+                    savedBest = r.Get<DataProxy>().GetHighscoreCasual();
+                    savedCoins = r.Get<DataProxy>().GetNumOfCoins();
+                }),
+                HostRun.Tap("button2"),
+                RunnerSteps.Until(RunnerSteps.Playing, 5000),
+                RunnerSteps.Do(r => restartedDistance = r.Get<RunnerState>().Distance),
+                "quit"));
+
+            Assert.Contains("event: StartSurvivalRun", run.Output);
+            Assert.True(distance > 0);
+            Assert.True(coins > 0, "no coin collected");
+            Assert.Equal(new[] { "Distance: " + distance, "Best: " + distance, "Coins: " + coins }, texts);
+            Assert.Equal(distance, savedBest);
+            Assert.Equal(coins, savedCoins);
+            Assert.InRange(restartedDistance, 1, distance - 1);
+            Assert.False(run.Get<RunnerPlayer>().Dead);
+        }
+
+        // a run that ends below the best distance keeps the stored best; the dialog shows it
+        [Fact]
+        public void GameOverBelowTheBestKeepsTheBest()
+        {
+            HostRun.DeleteSaveData();
+            string best = null;
+            long savedBest = 0;
+            HostRun run = new HostRun(RunnerSteps.Flat(
+                RunnerSteps.StartRun(),
+                RunnerSteps.Do(r => r.Get<DataProxy>().SetHighscoreCasual(900000)),
+                RunnerSteps.Until(r => RunnerSteps.InSub(r, "GameOver"), 60000),
+                "wait 300",
+                RunnerSteps.Do(r =>
+                {
+                    best = RunnerSteps.Text(r, "hiscore");
+                    savedBest = r.Get<DataProxy>().GetHighscoreCasual();
+                }),
+                "quit"));
+
+            Assert.Equal("Best: 900000", best);
+            Assert.Equal(900000, savedBest);
+        }
+
+        // the factory boss (the first stage's attack) fires its RapidBulletModule streams
+        [Fact]
+        public void FactoryBossFiresRapidBullets()
+        {
+            HostRun.DeleteSaveData();
+            bool firing = false;
+            HostRun run = new HostRun(RunnerSteps.Flat(
+                RunnerSteps.StartRun(),
+                RunnerSteps.Do(r => r.Get<RunnerPlayer>().CollisionOff = true),
+                RunnerSteps.Until(r => Firing(r, typeof(RapidBulletModule)), 45000),
+                RunnerSteps.Do(r => firing = Firing(r, typeof(RapidBulletModule))),
+                "quit"));
+
+            Assert.True(firing, "no rapid bullets");
+        }
+
+        // the last stage's mecha attack 3_1 fires its formula bullets (its bullet sequence must be active)
+        [Fact]
+        public void LastStageMechaAttackFiresBullets()
+        {
+            HostRun.DeleteSaveData();
+            bool firing = false;
+            HostRun run = new HostRun(RunnerSteps.Flat(
+                RunnerSteps.StartRun(),
+                RunnerSteps.Do(r =>
+                {
+                    r.Get<RunnerPlayer>().CollisionOff = true;
+                    RunnerParameterProxy.AppParamter data = r.Get<RunnerParameterProxy>().Data;
+                    data.Level1Duration = 1;
+                    data.Level2Duration = 1;
+                    BulletFactory factory = r.Get<BulletFactory>();
+                    do
+                    {
+                        factory.DoAttack();
+                    }
+                    while (!(RunnerSteps.Private(factory, "m_activeAttacker") is BulletAttackMechaLv3_1));
+                }),
+                RunnerSteps.Until(r => Firing(r, typeof(BulletFormulaModule)), 3000),
+                RunnerSteps.Do(r => firing = Firing(r, typeof(BulletFormulaModule))),
+                "quit"));
+
+            Assert.True(firing, "no mecha bullets");
+        }
+    }
+}
