@@ -130,18 +130,31 @@ namespace LorraDor.Tests
             return false;
         }
 
-        // job 10: the casual console starts a run; the ship shoots the rows and collects coins until it dies;
+        // job 10: the casual console starts a run; the ship shoots the rows and collects coins, a boss attack
+        // comes (the ship is made untouchable for this part, the clock runs three times as fast); then it dies;
         // the game-over dialog shows distance, best and coins, which are saved; restart starts a new run
         [Fact]
         public void CasualRunEndsInGameOverThatSavesAndRestarts()
         {
             HostRun.DeleteSaveData();
             int distance = 0, coins = 0, restartedDistance = -1;
+            bool bossCame = false;
             string[] texts = null;
             long savedBest = 0;
             int savedCoins = -1;
             HostRun run = new HostRun(RunnerSteps.Flat(
                 RunnerSteps.StartRun(),
+                RunnerSteps.Do(r =>
+                {
+                    r.Get<RunnerPlayer>().CollisionOff = true;
+                    r.Get<IGameTime>().SetTimeScale(3);
+                }),
+                RunnerSteps.Until(r => (bossCame |= r.Get<BulletFactory>().Attack) && r.Get<RunnerState>().NumOfCoins > 0, 30000),
+                RunnerSteps.Do(r =>
+                {
+                    r.Get<RunnerPlayer>().CollisionOff = false;
+                    r.Get<IGameTime>().SetTimeScale(1);
+                }),
                 RunnerSteps.Until(r => RunnerSteps.InSub(r, "GameOver"), 60000),
                 "wait 300",
                 RunnerSteps.Do(r =>
@@ -158,7 +171,7 @@ namespace LorraDor.Tests
                 "quit"));
 
             Assert.Contains("event: StartSurvivalRun", run.Output);
-            Assert.True(distance > 0);
+            Assert.True(bossCame, "no boss attack");
             Assert.True(coins > 0, "no coin collected");
             Assert.Equal(new[] { "Distance: " + distance, "Best: " + distance, "Coins: " + coins }, texts);
             Assert.Equal(distance, savedBest);
@@ -190,7 +203,7 @@ namespace LorraDor.Tests
             Assert.Equal(900000, savedBest);
         }
 
-        // the factory boss (the first stage's attack) fires its RapidBulletModule streams
+        // the first stage's factory boss 1_1 fires its RapidBulletModule streams
         [Fact]
         public void FactoryBossFiresRapidBullets()
         {
@@ -198,8 +211,17 @@ namespace LorraDor.Tests
             bool firing = false;
             HostRun run = new HostRun(RunnerSteps.Flat(
                 RunnerSteps.StartRun(),
-                RunnerSteps.Do(r => r.Get<RunnerPlayer>().CollisionOff = true),
-                RunnerSteps.Until(r => Firing(r, typeof(RapidBulletModule)), 45000),
+                RunnerSteps.Do(r =>
+                {
+                    r.Get<RunnerPlayer>().CollisionOff = true;
+                    BulletFactory factory = r.Get<BulletFactory>();
+                    do
+                    {
+                        factory.DoAttack();
+                    }
+                    while (!(RunnerSteps.Private(factory, "m_activeAttacker") is BulletAttackFactoryLv1_1));
+                }),
+                RunnerSteps.Until(r => Firing(r, typeof(RapidBulletModule)), 3000),
                 RunnerSteps.Do(r => firing = Firing(r, typeof(RapidBulletModule))),
                 "quit"));
 
