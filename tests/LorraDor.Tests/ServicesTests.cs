@@ -34,10 +34,13 @@ namespace LorraDor.Tests
             IabHelper.PurchasesPay = false;
         }
 
+        /// <summary>The game's highscore domain (HighscoreManager.Initialize).</summary>
+        const string Domain = "TeslaPunkScores";
+
         /// <summary>Writes a score into the SimpleDB stand-in (its domains live for the process).</summary>
         static void PutScore(string id, string name, string attribute, int score)
         {
-            PutAttributesRequest request = new PutAttributesRequest() { DomainName = "TeslaPunkScores", ItemName = id };
+            PutAttributesRequest request = new PutAttributesRequest() { DomainName = Domain, ItemName = id };
             request.Attribute.Add(new ReplaceableAttribute().WithName("fbName").WithValue(name).WithReplace(true));
             request.Attribute.Add(new ReplaceableAttribute().WithName(attribute).WithValue(score.ToString("D12")).WithReplace(true));
             AmazonSimpleDBClient client = new AmazonSimpleDBClient();
@@ -94,8 +97,8 @@ namespace LorraDor.Tests
                 Do(r => IabHelper.PurchasesPay = true),
                 HostRun.Tap("bill_pack1"), "wait 500", "quit"));
 
-            Assert.Contains("purchase com.dalbeno.teslapunk.coins.1: IabResult: User canceled.", run.Output);
-            Assert.Contains("consume com.dalbeno.teslapunk.bills.1: Success", run.Output);
+            Assert.Contains("purchase " + PurchaseProductIds.InAppPurchaseProductIds[0] + ": IabResult: User canceled.", run.Output);
+            Assert.Contains("consume " + PurchaseProductIds.InAppPurchaseProductIds[4] + ": Success", run.Output);
             Assert.Equal(0, run.Get<DataProxy>().GetNumOfCoins());
             Assert.Equal(10, run.Get<DataProxy>().GetNumOfBills());
 
@@ -136,8 +139,8 @@ namespace LorraDor.Tests
                 Do(r => Assert.Equal(new[] { "Alex Miller", "Sam Carter" }, Rows(Top(r)))),
                 HostRun.Tap("send_credit_1"), "wait 300", "quit");
 
-            Assert.Contains("SimpleDB PutAttributes: TeslaPunkScores '" + Me + "' fbName='Alex Miller' (replace) ScoreArcade='000000003000' (replace)", run.Output);
-            Assert.Contains("SimpleDB PutAttributes: TeslaPunkScores '" + Me + "' fbName='Alex Miller' (replace) ScoreCasual='000000005000' (replace)", run.Output);
+            Assert.Contains("SimpleDB PutAttributes: " + Domain + " '" + Me + "' fbName='Alex Miller' (replace) ScoreArcade='000000003000' (replace)", run.Output);
+            Assert.Contains("SimpleDB PutAttributes: " + Domain + " '" + Me + "' fbName='Alex Miller' (replace) ScoreCasual='000000005000' (replace)", run.Output);
             Assert.Contains("data=credit_send_request to=" + Sam + "\n", run.Output.Replace("\r", ""));
         }
 
@@ -167,7 +170,7 @@ namespace LorraDor.Tests
                 Do(r => Assert.Equal("1", r.Get<MenuState>().Buttons["request_counter"].Label)),
                 HostRun.Tap("button_message"), "wait 300",
                 Do(r => Assert.Equal("Sam Carter", Text(Top(r), "name_1"))),
-                HostRun.Tap("button1"), "wait 1000", "quit");
+                HostRun.Tap("button1"), "wait 3000", "quit");
 
             Assert.Contains("Graph: DELETE /500000000000001_100000000000001?", run.Output);
             Assert.Contains("data=credit_return_request to=" + Sam, run.Output);
