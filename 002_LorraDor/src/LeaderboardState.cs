@@ -339,6 +339,12 @@ namespace LorraDor
             SetBackground();
             DisplayLabel();
 
+            // Subscribe to event signals before the request, whose answer may come at once
+            m_highscoreManager.GlobalHighscoreArcadeReceived += GetGlobalScores;
+            m_highscoreManager.GlobalHighscoreCasualReceived += GetGlobalScores;
+            m_highscoreManager.FriendsHighscoreArcadeReceived += GetFriendsScoresFromDB;
+            m_highscoreManager.FriendsHighscoreCasualReceived += GetFriendsScoresFromDB;
+
             if (m_leaderboardMode == LeaderboardMode.Global)
             {
                 RequestGlobalScores();
@@ -347,12 +353,6 @@ namespace LorraDor
             {
                 RequestFriendScores();
             }
-
-            // Subscribe to event signals
-            m_highscoreManager.GlobalHighscoreArcadeReceived += GetGlobalScores;
-            m_highscoreManager.GlobalHighscoreCasualReceived += GetGlobalScores;
-            m_highscoreManager.FriendsHighscoreArcadeReceived += GetFriendsScoresFromDB;
-            m_highscoreManager.FriendsHighscoreCasualReceived += GetFriendsScoresFromDB;
 
             m_dialog.ShowDialog();
             // Registering the dialog with the parent makes it the active message dialog.
