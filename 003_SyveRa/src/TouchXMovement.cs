@@ -11,8 +11,8 @@ namespace SyveRa
 	/// </summary>
 	public class TouchXMovement : Modifier
 	{
-		private float m_speed = 2.4f;
-		private float m_slowSpeed = 0.8f;
+		protected float m_speed = 2.4f;
+		protected float m_slowSpeed = 0.8f;
 
 		public TouchXMovement()
 		{
@@ -247,17 +247,17 @@ namespace SyveRa
 		[Inject]
 		public IBelbedorPad m_belbedorPad { protected get; set; }
 
-		Vector2Property m_position;
+		protected Vector2Property m_position;
 		float m_xStep;
 		float m_yStep;
 
-		Vector2 m_playFieldMin;
-		Vector2 m_playFieldMax;
+		protected Vector2 m_playFieldMin;
+		protected Vector2 m_playFieldMax;
 		BoolProperty m_classicControlsProp;
 		FloatProperty m_controlStrickProp;
 
-		bool m_isDragging;
+		protected bool m_isDragging;
 		float m_lastX;
-		int m_previousTouchId;
+		protected int m_previousTouchId;
 	}
 }
