@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using SyveRa;
 using Xunit;
+using static LorraDor.Tests.HostRun;
 
 namespace LorraDor.Tests
 {
@@ -14,26 +15,6 @@ namespace LorraDor.Tests
     public class ArcadeTests
     {
         // ---- steps ----
-
-        static Func<HostRun, string> Do(Action<HostRun> action)
-        {
-            return run =>
-            {
-                action(run);
-                return "wait 0";
-            };
-        }
-
-        /// <summary>
-        /// Waits in 50 ms steps until the condition holds, at most maxMs.
-        /// </summary>
-        static IEnumerable<object> Until(Func<HostRun, bool> condition, int maxMs)
-        {
-            for (int i = 0; i < maxMs / 50; i++)
-            {
-                yield return (Func<HostRun, string>)(run => condition(run) ? "wait 0" : "wait 50");
-            }
-        }
 
         /// <summary>
         /// Until, then a moment for the dialog that just opened to take taps.
@@ -55,19 +36,6 @@ namespace LorraDor.Tests
         static bool InSub(HostRun run, string subState)
         {
             return run.ActiveState is LevelState && Level(run).ActiveSubState == subState;
-        }
-
-        /// <summary>
-        /// The dialog on top of the active state.
-        /// </summary>
-        static MenuPageState Top(HostRun run)
-        {
-            IGameState state = run.ActiveState;
-            while (state.MessageDialogState != null && state.MessageDialogState != state)
-            {
-                state = state.MessageDialogState;
-            }
-            return state as MenuPageState;
         }
 
         static string SubOf(IGameState state)

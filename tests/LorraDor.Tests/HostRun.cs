@@ -96,6 +96,42 @@ namespace LorraDor.Tests
             };
         }
 
+        /// <summary>
+        /// A step that does something in the running game (what a test sets up or looks at), then goes on.
+        /// </summary>
+        public static Func<HostRun, string> Do(Action<HostRun> action)
+        {
+            return run =>
+            {
+                action(run);
+                return "wait 0";
+            };
+        }
+
+        /// <summary>
+        /// Waits in 50 ms steps until the condition holds, at most maxMs.
+        /// </summary>
+        public static System.Collections.Generic.IEnumerable<object> Until(Func<HostRun, bool> condition, int maxMs)
+        {
+            for (int i = 0; i < maxMs / 50; i++)
+            {
+                yield return (Func<HostRun, string>)(run => condition(run) ? "wait 0" : "wait 50");
+            }
+        }
+
+        /// <summary>
+        /// The dialog on top of the active state.
+        /// </summary>
+        public static MenuPageState Top(HostRun run)
+        {
+            IGameState state = run.ActiveState;
+            while (state.MessageDialogState != null && state.MessageDialogState != state)
+            {
+                state = state.MessageDialogState;
+            }
+            return state as MenuPageState;
+        }
+
         public static void DeleteSaveData()
         {
             IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication();

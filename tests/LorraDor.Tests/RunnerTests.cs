@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using SyveRa;
 using Xunit;
+using static LorraDor.Tests.HostRun;
 
 namespace LorraDor.Tests
 {
@@ -30,26 +31,6 @@ namespace LorraDor.Tests
                 }
             }
             return all.ToArray();
-        }
-
-        public static Func<HostRun, string> Do(Action<HostRun> action)
-        {
-            return run =>
-            {
-                action(run);
-                return "wait 0";
-            };
-        }
-
-        /// <summary>
-        /// Waits in 100 ms steps until the condition holds, at most maxMs.
-        /// </summary>
-        public static IEnumerable<object> Until(Func<HostRun, bool> condition, int maxMs)
-        {
-            for (int i = 0; i < maxMs / 100; i++)
-            {
-                yield return (Func<HostRun, string>)(run => condition(run) ? "wait 0" : "wait 100");
-            }
         }
 
         public static bool InSub(HostRun run, string subState)
@@ -80,19 +61,6 @@ namespace LorraDor.Tests
             {
                 yield return step;
             }
-        }
-
-        /// <summary>
-        /// The dialog on top of the active state.
-        /// </summary>
-        public static MenuPageState Top(HostRun run)
-        {
-            IGameState state = run.ActiveState;
-            while (state.MessageDialogState != null && state.MessageDialogState != state)
-            {
-                state = state.MessageDialogState;
-            }
-            return state as MenuPageState;
         }
 
         public static string Text(HostRun run, string widget)
@@ -144,20 +112,20 @@ namespace LorraDor.Tests
             int savedCoins = -1;
             HostRun run = new HostRun(RunnerSteps.Flat(
                 RunnerSteps.StartRun(),
-                RunnerSteps.Do(r =>
+                Do(r =>
                 {
                     r.Get<RunnerPlayer>().CollisionOff = true;
                     r.Get<IGameTime>().SetTimeScale(3);
                 }),
-                RunnerSteps.Until(r => (bossCame |= r.Get<BulletFactory>().Attack) && r.Get<RunnerState>().NumOfCoins > 0, 30000),
-                RunnerSteps.Do(r =>
+                Until(r => (bossCame |= r.Get<BulletFactory>().Attack) && r.Get<RunnerState>().NumOfCoins > 0, 30000),
+                Do(r =>
                 {
                     r.Get<RunnerPlayer>().CollisionOff = false;
                     r.Get<IGameTime>().SetTimeScale(1);
                 }),
-                RunnerSteps.Until(r => RunnerSteps.InSub(r, "GameOver"), 60000),
+                Until(r => RunnerSteps.InSub(r, "GameOver"), 60000),
                 "wait 300",
-                RunnerSteps.Do(r =>
+                Do(r =>
                 {
                     distance = r.Get<RunnerState>().Distance;
                     coins = r.Get<RunnerState>().NumOfCoins;
@@ -166,8 +134,8 @@ namespace LorraDor.Tests
                     savedCoins = r.Get<DataProxy>().GetNumOfCoins();
                 }),
                 HostRun.Tap("button2"),
-                RunnerSteps.Until(RunnerSteps.Playing, 5000),
-                RunnerSteps.Do(r => restartedDistance = r.Get<RunnerState>().Distance),
+                Until(RunnerSteps.Playing, 5000),
+                Do(r => restartedDistance = r.Get<RunnerState>().Distance),
                 "quit"));
 
             Assert.Contains("event: StartSurvivalRun", run.Output);
@@ -189,10 +157,10 @@ namespace LorraDor.Tests
             long savedBest = 0;
             HostRun run = new HostRun(RunnerSteps.Flat(
                 RunnerSteps.StartRun(),
-                RunnerSteps.Do(r => r.Get<DataProxy>().SetHighscoreCasual(900000)),
-                RunnerSteps.Until(r => RunnerSteps.InSub(r, "GameOver"), 60000),
+                Do(r => r.Get<DataProxy>().SetHighscoreCasual(900000)),
+                Until(r => RunnerSteps.InSub(r, "GameOver"), 60000),
                 "wait 300",
-                RunnerSteps.Do(r =>
+                Do(r =>
                 {
                     best = RunnerSteps.Text(r, "hiscore");
                     savedBest = r.Get<DataProxy>().GetHighscoreCasual();
@@ -211,7 +179,7 @@ namespace LorraDor.Tests
             bool firing = false;
             HostRun run = new HostRun(RunnerSteps.Flat(
                 RunnerSteps.StartRun(),
-                RunnerSteps.Do(r =>
+                Do(r =>
                 {
                     r.Get<RunnerPlayer>().CollisionOff = true;
                     BulletFactory factory = r.Get<BulletFactory>();
@@ -221,8 +189,8 @@ namespace LorraDor.Tests
                     }
                     while (!(RunnerSteps.Private(factory, "m_activeAttacker") is BulletAttackFactoryLv1_1));
                 }),
-                RunnerSteps.Until(r => Firing(r, typeof(RapidBulletModule)), 3000),
-                RunnerSteps.Do(r => firing = Firing(r, typeof(RapidBulletModule))),
+                Until(r => Firing(r, typeof(RapidBulletModule)), 3000),
+                Do(r => firing = Firing(r, typeof(RapidBulletModule))),
                 "quit"));
 
             Assert.True(firing, "no rapid bullets");
@@ -236,7 +204,7 @@ namespace LorraDor.Tests
             bool firing = false;
             HostRun run = new HostRun(RunnerSteps.Flat(
                 RunnerSteps.StartRun(),
-                RunnerSteps.Do(r =>
+                Do(r =>
                 {
                     r.Get<RunnerPlayer>().CollisionOff = true;
                     RunnerParameterProxy.AppParamter data = r.Get<RunnerParameterProxy>().Data;
@@ -249,8 +217,8 @@ namespace LorraDor.Tests
                     }
                     while (!(RunnerSteps.Private(factory, "m_activeAttacker") is BulletAttackMechaLv3_1));
                 }),
-                RunnerSteps.Until(r => Firing(r, typeof(BulletFormulaModule)), 3000),
-                RunnerSteps.Do(r => firing = Firing(r, typeof(BulletFormulaModule))),
+                Until(r => Firing(r, typeof(BulletFormulaModule)), 3000),
+                Do(r => firing = Firing(r, typeof(BulletFormulaModule))),
                 "quit"));
 
             Assert.True(firing, "no mecha bullets");

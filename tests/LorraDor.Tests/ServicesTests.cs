@@ -55,26 +55,6 @@ namespace LorraDor.Tests
             return ((TextPanel)page.Widgets[widget]).Text;
         }
 
-        /// <summary>The top dialog over the active state.</summary>
-        static MenuPageState Top(HostRun run)
-        {
-            IGameState state = run.ActiveState;
-            while (state.MessageDialogState != null && state.MessageDialogState != state)
-            {
-                state = state.MessageDialogState;
-            }
-            return (MenuPageState)state;
-        }
-
-        static Func<HostRun, string> Do(Action<HostRun> action)
-        {
-            return run =>
-            {
-                action(run);
-                return "wait 20";
-            };
-        }
-
         static readonly object[] OpenBuyCoins =
         {
             "wait 3000", HostRun.Tap("screen_arcade"), "wait 1500", HostRun.Tap("screen_arcade"), "wait 300",
@@ -92,9 +72,9 @@ namespace LorraDor.Tests
         public void BuyCoinsUnpaidThenPaid()
         {
             HostRun run = new HostRun(Steps(OpenBuyCoins,
-                Do(r => Assert.Equal("$0.99", Text(Top(r), "price_bill_1"))),
+                MenuSteps.Do(r => Assert.Equal("$0.99", Text(HostRun.Top(r), "price_bill_1"))),
                 HostRun.Tap("buy_pack1"), "wait 300",
-                Do(r => IabHelper.PurchasesPay = true),
+                MenuSteps.Do(r => IabHelper.PurchasesPay = true),
                 HostRun.Tap("bill_pack1"), "wait 500", "quit"));
 
             Assert.Contains("purchase " + PurchaseProductIds.InAppPurchaseProductIds[0] + ": IabResult: User canceled.", run.Output);
@@ -132,11 +112,11 @@ namespace LorraDor.Tests
             PutScore("leaderboard-top", "Top Player", "ScoreCasual", 999999);
             PutScore(Sam, "Sam Carter", "ScoreCasual", 4200);
             HostRun run = new HostRun("wait 3000", HostRun.Tap("button_facebook"), "wait 2500",
-                Do(r => r.Get<DataProxy>().SetHighscoreArcade(3000)), Do(r => r.Get<DataProxy>().SetHighscoreCasual(5000)), "wait 300",
+                MenuSteps.Do(r => r.Get<DataProxy>().SetHighscoreArcade(3000)), MenuSteps.Do(r => r.Get<DataProxy>().SetHighscoreCasual(5000)), "wait 300",
                 HostRun.Tap("button_leaderboards"), "wait 500",
-                Do(r => Assert.Equal(new[] { "Top Player", "Alex Miller" }, Rows(Top(r)).Take(2))),
+                MenuSteps.Do(r => Assert.Equal(new[] { "Top Player", "Alex Miller" }, Rows(HostRun.Top(r)).Take(2))),
                 HostRun.Tap("button_friends"), "wait 500",
-                Do(r => Assert.Equal(new[] { "Alex Miller", "Sam Carter" }, Rows(Top(r)))),
+                MenuSteps.Do(r => Assert.Equal(new[] { "Alex Miller", "Sam Carter" }, Rows(HostRun.Top(r)))),
                 HostRun.Tap("send_credit_1"), "wait 300", "quit");
 
             Assert.Contains("SimpleDB PutAttributes: " + Domain + " '" + Me + "' fbName='Alex Miller' (replace) ScoreArcade='000000003000' (replace)", run.Output);
@@ -167,9 +147,9 @@ namespace LorraDor.Tests
         public void AppRequestAcceptedAndDeleted()
         {
             HostRun run = new HostRun("wait 3000", HostRun.Tap("button_facebook"), "wait 16000",
-                Do(r => Assert.Equal("1", r.Get<MenuState>().Buttons["request_counter"].Label)),
+                MenuSteps.Do(r => Assert.Equal("1", r.Get<MenuState>().Buttons["request_counter"].Label)),
                 HostRun.Tap("button_message"), "wait 300",
-                Do(r => Assert.Equal("Sam Carter", Text(Top(r), "name_1"))),
+                MenuSteps.Do(r => Assert.Equal("Sam Carter", Text(HostRun.Top(r), "name_1"))),
                 HostRun.Tap("button1"), "wait 3000", "quit");
 
             Assert.Contains("Graph: DELETE /500000000000001_100000000000001?", run.Output);

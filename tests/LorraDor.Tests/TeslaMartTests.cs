@@ -44,26 +44,26 @@ namespace LorraDor.Tests
             bool playing = false;
             HostRun run = new HostRun(RunnerSteps.Flat(
                 RunnerSteps.StartRun(),
-                RunnerSteps.Until(r => RunnerSteps.InSub(r, "GameOver"), 60000),
+                HostRun.Until(r => RunnerSteps.InSub(r, "GameOver"), 60000),
                 "wait 300",
-                RunnerSteps.Do(r => r.Get<DataProxy>().SetNumOfCoins(500)),
+                HostRun.Do(r => r.Get<DataProxy>().SetNumOfCoins(500)),
                 HostRun.Tap("button1"),
-                RunnerSteps.Until(InShop, 3000),
+                HostRun.Until(InShop, 3000),
                 "wait 300",
-                RunnerSteps.Do(r => radiusBefore = r.Get<RunnerPlayer>().CollisionRadius),
+                HostRun.Do(r => radiusBefore = r.Get<RunnerPlayer>().CollisionRadius),
                 HostRun.Tap("item_1"),
                 "wait 400",
                 HostRun.Tap("item_1"),
                 "wait 400",
-                RunnerSteps.Do(r =>
+                HostRun.Do(r =>
                 {
                     level = r.Get<DataProxy>().GetRunnerHitboxLevel();
                     coins = r.Get<DataProxy>().GetNumOfCoins();
                     radiusAfter = r.Get<RunnerPlayer>().CollisionRadius;
                 }),
                 HostRun.Tap("button1"),
-                RunnerSteps.Until(RunnerSteps.Playing, 3000),
-                RunnerSteps.Do(r => playing = RunnerSteps.Playing(r)),
+                HostRun.Until(RunnerSteps.Playing, 3000),
+                HostRun.Do(r => playing = RunnerSteps.Playing(r)),
                 "quit"));
 
             Assert.Contains("event: TeslaMartDialogOpen", run.Output);
@@ -88,13 +88,13 @@ namespace LorraDor.Tests
                 bool buyCoins = false;
                 HostRun run = new HostRun(RunnerSteps.Flat(
                     RunnerSteps.StartRun(),
-                    RunnerSteps.Do(r => r.Get<DataProxy>().SetNumOfCoins(360)),
-                    RunnerSteps.Do(r => r.Get<RunnerState>().GoTeslamart()),
-                    RunnerSteps.Until(InShop, 3000),
+                    HostRun.Do(r => r.Get<DataProxy>().SetNumOfCoins(360)),
+                    HostRun.Do(r => r.Get<RunnerState>().GoTeslamart()),
+                    HostRun.Until(InShop, 3000),
                     "wait 300",
                     HostRun.Tap("buy_selected"),
                     "wait 400",
-                    RunnerSteps.Do(r =>
+                    HostRun.Do(r =>
                     {
                         priceShown = RunnerSteps.Text(r, "item_price");
                         level = r.Get<DataProxy>().GetRunnerShootLevel();
@@ -102,7 +102,7 @@ namespace LorraDor.Tests
                     }),
                     HostRun.Tap("buy_selected"),
                     "wait 400",
-                    RunnerSteps.Do(r => buyCoins = RunnerSteps.Top(r).Buttons.ContainsKey("buy_pack1")),
+                    HostRun.Do(r => buyCoins = HostRun.Top(r).Buttons.ContainsKey("buy_pack1")),
                     "quit"));
 
                 Assert.Equal(1, level);
