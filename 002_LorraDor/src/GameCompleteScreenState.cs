@@ -51,12 +51,9 @@ namespace LorraDor
 
         public override void OnEnter() 
         {
-            // Score and statistics are saved before the dialog appears, so leaving the screen
-            // cannot skip saving.
+            // The score is saved before the dialog appears, so leaving the screen cannot skip
+            // saving; the level's statistics were already added by the level's finish screen.
             m_dataProxy.SetHighscoreArcade(m_scoring.TotalScore);
-            m_dataProxy.AddArcadeTotalEnemies(m_scoring.TotalEnemiesKilled);
-            m_dataProxy.AddArcadeTotalPlaytime(m_gameTime.GetLevelTime());
-            m_dataProxy.AddArcadeTotalVoltage(m_scoring.TotalVoltageItems);
             m_dataProxy.SaveGameStats();
             m_dataProxy.SaveGameStats();
 

@@ -769,6 +769,7 @@ namespace LorraDor
         /// </summary>
         public override void OnContinue()
         {
+            base.OnContinue();
             m_songManager.Load("songs/song_ambience");
             m_songManager.SetLoop(true);
             m_songManager.Play();

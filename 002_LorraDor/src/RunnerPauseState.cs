@@ -30,6 +30,13 @@ namespace LorraDor
 			set;
 		}
 
+		[Inject]
+		public ISongManager m_songManager
+		{
+			private get;
+			set;
+		}
+
 		
 		public override void Initialize(IGameState parent)
 		{
@@ -43,11 +50,12 @@ namespace LorraDor
 			m_dialog.Buttons["button2"].Label = "Quit";
 			((TextPanel)m_dialog.Widgets["message_text"]).Text = "Game Paused";
 			
-			// Only Continue resumes game time; Quit and Cancel leave it paused and deactivate the
-			// runner instead.
+			// Only Continue resumes game time and the song (paused when the app lost the screen); Quit
+			// and Cancel leave time paused and deactivate the runner instead.
 			m_dialog.Button1Pressed += delegate(object o, EventArgs e) 
 			{
 				m_gameTime.Continue();
+				m_songManager.Resume();
 				m_level.DisableSubState();
 			};
 			

@@ -229,6 +229,7 @@ namespace SyveRa
 			if (m_updateThread == null || !m_updateThread.IsAlive)
 			{
 				m_updateThread = new Thread(new ThreadStart(() => { UpdateThread(); }));
+				m_updateThread.IsBackground = true;
 				m_updateThread.Start();
 			}
 

@@ -171,6 +171,7 @@ namespace SyveRa
 		
 		public override void OnContinue()
 		{
+			m_waitBackButton = true;
 		}
 
 		public override void OnSuspend()

@@ -1,11 +1,15 @@
-// Stand-in for the Amazon SimpleDB client of the AWS SDK: a small working replacement in process. The
-// domains live in memory for the process; PutAttributes adds or replaces values, Select evaluates
+// Stand-in for the Amazon SimpleDB client of the AWS SDK: a small working replacement in process. Each new
+// client reads the domains from simpledb.json under the app's data folder (XDG_DATA_HOME), or from the
+// shipped simpledb.json beside this assembly on a fresh data folder; every put writes them back there.
+// PutAttributes adds or replaces values, Select evaluates
 // SELECT output FROM domain [WHERE ...] [ORDER BY attr [ASC|DESC]] [LIMIT n] with =, !=, <, >, <=, >=,
 // IN (...), IS [NOT] NULL, AND, OR and parentheses, comparing strings as SimpleDB does (by their bytes).
 // Each answer is raised through OnSimpleDBResponse on a worker thread, one per request, in order.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 using System.Text;
 using System.Threading.Tasks;
 using Amazon.SimpleDB.Model;
@@ -15,8 +19,22 @@ namespace Amazon.SimpleDB
     public class AmazonSimpleDBClient : AmazonSimpleDB
     {
         // domain name -> item name -> the item's attributes (a name may hold several values)
-        private static readonly Dictionary<string, Dictionary<string, List<Model.Attribute>>> s_domains =
-            new Dictionary<string, Dictionary<string, List<Model.Attribute>>>();
+        private static Dictionary<string, Dictionary<string, List<Model.Attribute>>> s_domains;
+        private static readonly object s_domainsLock = new object();
+
+        private static string SavedFile
+        {
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "LorraDor", "simpledb.json"); }
+        }
+
+        public AmazonSimpleDBClient()
+        {
+            lock (s_domainsLock)
+            {
+                string file = File.Exists(SavedFile) ? SavedFile : Path.Combine(AppContext.BaseDirectory, "simpledb.json");
+                s_domains = JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, List<Model.Attribute>>>>(File.ReadAllText(file));
+            }
+        }
 
         private readonly object m_lock = new object();
         private Task m_lastAnswer = Task.CompletedTask;
@@ -39,7 +57,7 @@ namespace Amazon.SimpleDB
             Console.WriteLine(line);
             Answer(() =>
             {
-                lock (s_domains)
+                lock (s_domainsLock)
                 {
                     Dictionary<string, List<Model.Attribute>> items = GetItems(request.DomainName, true);
                     List<Model.Attribute> item;
@@ -59,6 +77,8 @@ namespace Amazon.SimpleDB
                             item.Add(new Model.Attribute() { Name = attribute.Name, Value = attribute.Value });
                         }
                     }
+                    Directory.CreateDirectory(Path.GetDirectoryName(SavedFile));
+                    File.WriteAllText(SavedFile, JsonSerializer.Serialize(s_domains));
                 }
                 return new PutAttributesResponse();
             });
@@ -94,7 +114,7 @@ namespace Amazon.SimpleDB
         }
 
         /// <summary>
-        /// A domain nobody has written to yet reads as empty. Call with s_domains locked.
+        /// A domain nobody has written to yet reads as empty. Call with s_domainsLock held.
         /// </summary>
         private static Dictionary<string, List<Model.Attribute>> GetItems(string domainName, bool create)
         {
@@ -164,7 +184,7 @@ namespace Amazon.SimpleDB
                 }
 
                 List<KeyValuePair<string, List<Model.Attribute>>> items;
-                lock (s_domains)
+                lock (s_domainsLock)
                 {
                     items = GetItems(domainName, false)
                         .Where(item => where(item.Key, item.Value))

@@ -1,7 +1,9 @@
 // Stand-in for Android itself: it creates the app's MainLauncher activity, runs its lifecycle, drives the game's
 // frames at about 60 a second of wall-clock time and hands it the device input, one event a line:
-// tap X Y, down X Y, move X Y, up X Y, back, wait MS, quit. Down, move and up take the finger as an optional
-// third number (1 when left out), for a second finger on the screen. End of input, quit or the game's exit ends the run.
+// tap X Y, down X Y, move X Y, up X Y, back, wait MS, pause, resume, quit. Down, move and up take the finger as an
+// optional third number (1 when left out), for a second finger on the screen. Pause is the user leaving the app
+// (Home): OnPause then OnStop, and no frames run until resume (OnStart then OnResume). End of input, quit or the
+// game's exit ends the run.
 using System;
 using Stopwatch = System.Diagnostics.Stopwatch;
 using System.IO;
@@ -21,6 +23,7 @@ namespace AndroidHost
 
         static Stopwatch s_clock = new Stopwatch();
         static double s_next;
+        static bool s_paused;
 
         public static int Main(string[] args)
         {
@@ -44,6 +47,7 @@ namespace AndroidHost
             Game game = ((AndroidGameActivity)activity).Game;
             s_clock.Restart();
             s_next = 0;
+            s_paused = false;
             string line;
             while (!game.ExitRequested && (line = input.ReadLine()) != null)
             {
@@ -56,19 +60,26 @@ namespace AndroidHost
                 {
                     break;
                 }
-                Handle(game, word);
+                Handle(activity, game, word);
             }
 
-            activity.PerformPause();
-            activity.PerformStop();
+            if (!s_paused)
+            {
+                activity.PerformPause();
+                activity.PerformStop();
+            }
             activity.PerformDestroy();
             return activity;
         }
 
-        static void Handle(Game game, string[] word)
+        static void Handle(Activity activity, Game game, string[] word)
         {
             Vector2 at = word.Length > 2 ? new Vector2(float.Parse(word[1]), float.Parse(word[2])) : Vector2.Zero;
             int finger = word.Length > 3 ? int.Parse(word[3]) : 1;
+            if (s_paused && word[0] != "resume" && word[0] != "wait")
+            {
+                return; // a stopped activity gets no input
+            }
             switch (word[0])
             {
                 case "tap":
@@ -87,13 +98,29 @@ namespace AndroidHost
                     break;
                 case "up":
                     TouchPanel.Release(finger, at);
-                    Frames(game, 1);
+                    Frames(game, 2); // as after a tap: the release, then a frame without it
                     break;
                 case "back":
                     GamePad.BackButton = ButtonState.Pressed;
                     Frames(game, 2);
                     GamePad.BackButton = ButtonState.Released;
                     Frames(game, 1);
+                    break;
+                case "pause":
+                    if (!s_paused)
+                    {
+                        activity.PerformPause();
+                        activity.PerformStop();
+                        s_paused = true;
+                    }
+                    break;
+                case "resume":
+                    if (s_paused)
+                    {
+                        s_paused = false;
+                        activity.PerformStart();
+                        activity.PerformResume();
+                    }
                     break;
                 case "wait":
                     Frames(game, (int)Math.Ceiling(int.Parse(word[1]) / FrameMs));
@@ -105,10 +132,15 @@ namespace AndroidHost
         }
 
         /// <summary>
-        /// Runs frames, one every 1/60 s of the wall clock.
+        /// Runs frames, one every 1/60 s of the wall clock; while paused the time passes without frames.
         /// </summary>
         static void Frames(Game game, int count)
         {
+            if (s_paused)
+            {
+                Thread.Sleep((int)(count * FrameMs));
+                return;
+            }
             for (int i = 0; i < count && !game.ExitRequested; i++)
             {
                 game.Tick();

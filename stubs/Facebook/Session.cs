@@ -1,7 +1,10 @@
 // Stand-in for the Facebook Android SDK's Com.Facebook.Session and SessionState (a sign-in service): a
 // session opens for read at once with an access token and calls the status callbacks of the activity's
-// UiLifecycleHelper.
+// UiLifecycleHelper. As the SDK caches its token on the device, an opened session's token is kept in a file
+// under the app's data folder (XDG_DATA_HOME); a start that finds no active session opens one from it.
+using System;
 using System.Collections.Generic;
+using System.IO;
 using Android.App;
 using Android.Content;
 using Android.Runtime;
@@ -29,7 +32,25 @@ namespace Com.Facebook
             State = SessionState.Created;
         }
 
-        public static Session ActiveSession { get; set; }
+        private static Session s_activeSession;
+
+        private static string TokenFile
+        {
+            get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "LorraDor", "facebook_token"); }
+        }
+
+        public static Session ActiveSession
+        {
+            get
+            {
+                if (s_activeSession == null && File.Exists(TokenFile))
+                {
+                    s_activeSession = new Session(null) { AccessToken = File.ReadAllText(TokenFile), State = SessionState.Opened };
+                }
+                return s_activeSession;
+            }
+            set { s_activeSession = value; }
+        }
 
         public SessionState State { get; private set; }
 
@@ -55,6 +76,8 @@ namespace Com.Facebook
         {
             AccessToken = accessToken;
             State = SessionState.Opened;
+            Directory.CreateDirectory(Path.GetDirectoryName(TokenFile));
+            File.WriteAllText(TokenFile, accessToken);
             foreach (IStatusCallback callback in s_callbacks.ToArray())
             {
                 callback.Call(this, State, null);

@@ -80,6 +80,11 @@ namespace LorraDor.Tests
             return new object[] { "down 384 870", "down 384 600 2", "up 384 600 2", "up 384 870" };
         }
 
+        static string SongState()
+        {
+            return typeof(Microsoft.Xna.Framework.Media.MediaPlayer).GetField("s_state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null).ToString();
+        }
+
         static HostRun Run(List<object> steps)
         {
             HostRun.DeleteSaveData();
@@ -176,7 +181,7 @@ namespace LorraDor.Tests
         public void FinishedLevelsLoadTheNextAndEndInGameComplete()
         {
             List<string> files = new List<string>();
-            long highscore = -1;
+            long highscore = -1, enemiesAtFinish = -1, enemiesAtComplete = -2;
             int score = -1;
             List<object> steps = StartPlaying();
             // no hits, so the run lasts through the three levels
@@ -184,7 +189,7 @@ namespace LorraDor.Tests
             for (int level = 1; level <= 3; level++)
             {
                 steps.AddRange(UntilShown(run => InSub(run, "LevelFinish"), 10000));
-                steps.Add(Do(run => files.Add(Level(run).LevelFilename)));
+                steps.Add(Do(run => { files.Add(Level(run).LevelFilename); enemiesAtFinish = run.Get<DataProxy>().GetArcadeTotalEnemies(); }));
                 // the first press ends the counting, the second goes on
                 steps.AddRange(new object[] { HostRun.Tap("button1"), "wait 300", HostRun.Tap("button1") });
                 if (level < 3)
@@ -198,6 +203,7 @@ namespace LorraDor.Tests
             {
                 score = run.Get<Scoring>().TotalScore;
                 highscore = run.Get<DataProxy>().GetHighscoreArcade();
+                enemiesAtComplete = run.Get<DataProxy>().GetArcadeTotalEnemies();
             }));
             steps.Add(HostRun.Tap("button_cancel"));
             steps.Add("wait 500");
@@ -208,6 +214,7 @@ namespace LorraDor.Tests
             // three no-miss bonuses
             Assert.True(score >= 6000000, "score " + score);
             Assert.Equal(score, highscore);
+            Assert.Equal(enemiesAtFinish, enemiesAtComplete);
             Assert.IsType<MenuState>(done.ActiveState);
         }
 
@@ -241,22 +248,25 @@ namespace LorraDor.Tests
             Assert.Equal(score, next.Get<DataProxy>().GetHighscoreArcade());
         }
 
-        // job 7: pause by the button, Back and focus loss stops the level clock; continue restarts it
+        // job 7: pause by the button (right after a drag), Back and focus loss stops the level clock; continue restarts
+        // it and the song; Back on the dialog leaves to the menu, and the app stays
         [Fact]
         public void PauseStopsAndContinueRestartsTheLevelClock()
         {
             List<float> paused = new List<float>();
             List<string> subs = new List<string>();
+            List<string> songs = new List<string>();
             float resumedFrom = 0, resumedTo = 0;
             Func<HostRun, string> clockIn = Do(run => { subs.Add(Level(run).ActiveSubState); paused.Add(run.Get<IGameTime>().GetLevelTime()); });
             List<object> steps = StartPlaying();
             steps.AddRange(new object[] {
-                "tap 714 41", "wait 300", clockIn, "wait 400", clockIn, HostRun.Tap("button1"), "wait 400",
+                "down 384 870", "move 300 870", "up 300 870", "tap 714 41", "wait 300", clockIn, "wait 400", clockIn, HostRun.Tap("button1"), "wait 400",
                 Do(run => resumedFrom = run.Get<IGameTime>().GetLevelTime()), "wait 300",
                 Do(run => resumedTo = run.Get<IGameTime>().GetLevelTime()),
                 "back", "wait 300", clockIn, "wait 300", clockIn, HostRun.Tap("button1"), "wait 300",
-                Do(run => Game.Activity.PerformPause()), "wait 100", Do(run => Game.Activity.PerformResume()),
-                "wait 300", clockIn, "wait 300", clockIn, HostRun.Tap("button2"), "wait 500" });
+                "pause", "wait 100", "resume",
+                "wait 300", clockIn, "wait 300", clockIn, Do(run => songs.Add(SongState())), HostRun.Tap("button1"), "wait 300",
+                Do(run => songs.Add(SongState())), "back", "wait 300", "back", "wait 500" });
             HostRun done = Run(steps);
 
             Assert.Equal(new[] { "Pause", "Pause", "Pause", "Pause", "Pause", "Pause" }, subs);
@@ -264,7 +274,9 @@ namespace LorraDor.Tests
             Assert.Equal(paused[2], paused[3]);
             Assert.Equal(paused[4], paused[5]);
             Assert.True(resumedTo > resumedFrom + 200, resumedFrom + " to " + resumedTo);
+            Assert.Equal(new[] { "Paused", "Playing" }, songs);
             Assert.IsType<MenuState>(done.ActiveState);
+            Assert.False(((AndroidGameActivity)done.Activity).Game.ExitRequested);
         }
 
         // job 8: the tutorial on the first start leads into the level; Options shows it again

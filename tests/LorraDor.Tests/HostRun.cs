@@ -139,6 +139,13 @@ namespace LorraDor.Tests
             {
                 store.DeleteFile(file);
             }
+            // the stand-ins' files in the same data folder: the SimpleDB rows and the cached Facebook token
+            string stubs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "LorraDor");
+            if (Directory.Exists(stubs))
+            {
+                Directory.Delete(stubs, true);
+            }
+            Com.Facebook.Session.ActiveSession = null;
         }
 
         public Tinject Injector

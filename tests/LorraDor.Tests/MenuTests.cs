@@ -196,8 +196,8 @@ namespace LorraDor.Tests
             object resumed = null;
             FieldInfo playState = typeof(Microsoft.Xna.Framework.Media.MediaPlayer).GetField("s_state", BindingFlags.NonPublic | BindingFlags.Static);
             HostRun run = new HostRun("wait 3000",
-                MenuSteps.Do(r => Game.Activity.PerformPause()), MenuSteps.Do(r => paused = playState.GetValue(null)),
-                MenuSteps.Do(r => Game.Activity.PerformResume()), MenuSteps.Do(r => resumed = playState.GetValue(null)),
+                "pause", MenuSteps.Do(r => paused = playState.GetValue(null)),
+                "resume", MenuSteps.Do(r => resumed = playState.GetValue(null)),
                 HostRun.Tap("screen_arcade"), "wait 1000", HostRun.Tap("screen_arcade"), "wait 300",
                 HostRun.Tap("buy_credits"), "wait 400",
                 MenuSteps.Do(r => dialogsBefore = Depth(r)), "back", "wait 200",

@@ -105,16 +105,14 @@ namespace LorraDor.Tests
         }
 
         // job 14: after a Facebook login the player's scores go to SimpleDB; the leaderboard shows the global top
-        // 10 and the friends' scores from there, and a row's send-credit button sends to that friend
+        // 10 (the stand-in's shipped rows: Jordan Blake first, Reese Walker tenth) and the friends' scores from there, and a row's send-credit button sends to that friend
         [Fact]
         public void LeaderboardsGlobalAndFriends()
         {
-            PutScore("leaderboard-top", "Top Player", "ScoreCasual", 999999);
-            PutScore(Sam, "Sam Carter", "ScoreCasual", 4200);
             HostRun run = new HostRun("wait 3000", HostRun.Tap("button_facebook"), "wait 2500",
                 MenuSteps.Do(r => r.Get<DataProxy>().SetHighscoreArcade(3000)), MenuSteps.Do(r => r.Get<DataProxy>().SetHighscoreCasual(5000)), "wait 300",
                 HostRun.Tap("button_leaderboards"), "wait 500",
-                MenuSteps.Do(r => Assert.Equal(new[] { "Top Player", "Alex Miller" }, Rows(HostRun.Top(r)).Take(2))),
+                MenuSteps.Do(r => Assert.Equal(new[] { "Jordan Blake", "Reese Walker" }, new[] { Rows(HostRun.Top(r))[0], Rows(HostRun.Top(r))[9] })),
                 HostRun.Tap("button_friends"), "wait 500",
                 MenuSteps.Do(r => Assert.Equal(new[] { "Alex Miller", "Sam Carter" }, Rows(HostRun.Top(r)))),
                 HostRun.Tap("send_credit_1"), "wait 300", "quit");
@@ -133,7 +131,7 @@ namespace LorraDor.Tests
         [Fact]
         public void GlobalSelectsFillTheirOwnLists()
         {
-            PutScore("arcade-only", "Arcade Only", "ScoreArcade", 777777);
+            PutScore("arcade-only", "Arcade Only", "ScoreArcade", 99999999);
             HostRun run = new HostRun("wait 3000", "quit");
 
             HighscoreManager highscores = run.Get<HighscoreManager>();
@@ -177,7 +175,6 @@ namespace LorraDor.Tests
         [Fact]
         public void MenuRowSendCreditOncePerPeriod()
         {
-            PutScore(Sam, "Sam Carter", "ScoreCasual", 4200);
             string row = null;
             HostRun run = new HostRun("wait 3000", HostRun.Tap("button_facebook"), "wait 2500",
                 (Func<HostRun, string>)(r =>
@@ -194,12 +191,12 @@ namespace LorraDor.Tests
         }
 
         // job 15: the menu's Facebook button logs in; the Graph calls come in FacebookManager's order and the
-        // friend rows fill; a session restored on the next start logs in again
+        // friend rows fill (Sam's score from the SimpleDB stand-in's shipped rows); the next start logs in again
         [Fact]
         public void FacebookLoginFillsFriendRows()
         {
-            PutScore(Sam, "Sam Carter", "ScoreCasual", 4200);
-            HostRun run = new HostRun("wait 3000", HostRun.Tap("button_facebook"), "wait 2500", "quit");
+            HostRun run = new HostRun("wait 3000", HostRun.Tap("button_facebook"), "wait 2500",
+                MenuSteps.Do(r => r.Get<DataProxy>().SetHighscoreCasual(60000)), "wait 300", "quit");
 
             FacebookManager facebook = run.Get<FacebookManager>();
             Assert.Equal(FBConnectionState.CONNECTED, facebook.FBConnectionState);
@@ -212,10 +209,14 @@ namespace LorraDor.Tests
             MenuState menu = run.Get<MenuState>();
             Assert.Contains("Sam Carter", new[] { Text(menu, "name_1"), Text(menu, "name_2") });
 
-            // the next start finds the session open: Activity1 hands its token over and the game logs in by itself
+            // the next start (a new process: only the data folder is left) opens the session from the cached token,
+            // Activity1 hands it over and the game logs in by itself, with no second reward; the posted score is kept
+            Com.Facebook.Session.ActiveSession = null;
             HostRun again = new HostRun("wait 3000", "quit");
             Assert.Equal(FBConnectionState.CONNECTED, again.Get<FacebookManager>().FBConnectionState);
             Assert.Contains("Graph: GET /me/friends?", again.Output);
+            Assert.Equal(run.Get<DataProxy>().GetNumOfCoins(), again.Get<DataProxy>().GetNumOfCoins());
+            Assert.Equal(60000, again.Get<HighscoreManager>().GetGlobalHighscore(GameMode.Casual).First(h => h.fbName == "Alex Miller").ScoreCasual);
         }
     }
 }

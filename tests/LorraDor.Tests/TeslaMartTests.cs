@@ -1,36 +1,16 @@
-using System.Threading;
-using Amazon;
-using Amazon.SimpleDB;
-using Amazon.SimpleDB.Model;
 using Xunit;
 
 namespace LorraDor.Tests
 {
     /// <summary>
-    /// TeslaMart, job 11: upgrades and consumables bought with coins at the runner parameters' prices.
+    /// TeslaMart, job 11: upgrades and consumables bought with coins at the runner parameters' prices (the SimpleDB
+    /// stand-in's shipped TeslaRunnerParameter item: 150 for the first weapon or hitbox level, 150 more a level).
     /// </summary>
     public class TeslaMartTests
     {
         static bool InShop(HostRun run)
         {
             return RunnerSteps.InSub(run, "TeslaMart");
-        }
-
-        /// <summary>
-        /// Stores runner parameters in the SimpleDB domain the game reads them from.
-        /// </summary>
-        static void PutParameters(params string[] nameValues)
-        {
-            AmazonSimpleDB sdb = AWSClientFactory.CreateAmazonSimpleDBClient("", "");
-            ManualResetEvent done = new ManualResetEvent(false);
-            sdb.OnSimpleDBResponse += (sender, args) => done.Set();
-            PutAttributesRequest request = new PutAttributesRequest() { DomainName = "TeslaRunnerParameter", ItemName = "test" };
-            for (int i = 0; i < nameValues.Length; i += 2)
-            {
-                request.Attribute.Add(new ReplaceableAttribute().WithName(nameValues[i]).WithValue(nameValues[i + 1]).WithReplace(true));
-            }
-            sdb.PutAttributes(request);
-            done.WaitOne(5000);
         }
 
         // job 11: from the runner's game over the shop opens; two taps on the hitbox upgrade buy it with coins:
@@ -69,7 +49,7 @@ namespace LorraDor.Tests
             Assert.Contains("event: TeslaMartDialogOpen", run.Output);
             Assert.Contains("event: HitboxLevelUp", run.Output);
             Assert.Equal(1, level);
-            Assert.Equal(400, coins);
+            Assert.Equal(350, coins);
             Assert.True(radiusAfter < radiusBefore);
             Assert.True(playing, "no new run");
         }
@@ -80,42 +60,34 @@ namespace LorraDor.Tests
         public void WeaponPriceFromParametersRisesAndTooFewCoinsOpenBuyCoins()
         {
             HostRun.DeleteSaveData();
-            PutParameters("PriceWeaponLv1", "300", "PriceWeaponLvIncrease", "50");
-            try
-            {
-                string priceShown = null;
-                int level = -1, coins = -1;
-                bool buyCoins = false;
-                HostRun run = new HostRun(RunnerSteps.Flat(
-                    RunnerSteps.StartRun(),
-                    HostRun.Do(r => r.Get<DataProxy>().SetNumOfCoins(360)),
-                    HostRun.Do(r => r.Get<RunnerState>().GoTeslamart()),
-                    HostRun.Until(InShop, 3000),
-                    "wait 300",
-                    HostRun.Tap("buy_selected"),
-                    "wait 400",
-                    HostRun.Do(r =>
-                    {
-                        priceShown = RunnerSteps.Text(r, "item_price");
-                        level = r.Get<DataProxy>().GetRunnerShootLevel();
-                        coins = r.Get<DataProxy>().GetNumOfCoins();
-                    }),
-                    HostRun.Tap("buy_selected"),
-                    "wait 400",
-                    HostRun.Do(r => buyCoins = HostRun.Top(r).Buttons.ContainsKey("buy_pack1")),
-                    "quit"));
+            string priceShown = null;
+            int level = -1, coins = -1;
+            bool buyCoins = false;
+            HostRun run = new HostRun(RunnerSteps.Flat(
+                RunnerSteps.StartRun(),
+                HostRun.Do(r => r.Get<DataProxy>().SetNumOfCoins(200)),
+                HostRun.Do(r => r.Get<RunnerState>().GoTeslamart()),
+                HostRun.Until(InShop, 3000),
+                "wait 300",
+                HostRun.Tap("buy_selected"),
+                "wait 400",
+                HostRun.Do(r =>
+                {
+                    priceShown = RunnerSteps.Text(r, "item_price");
+                    level = r.Get<DataProxy>().GetRunnerShootLevel();
+                    coins = r.Get<DataProxy>().GetNumOfCoins();
+                }),
+                HostRun.Tap("buy_selected"),
+                "wait 400",
+                HostRun.Do(r => buyCoins = HostRun.Top(r).Buttons.ContainsKey("buy_pack1")),
+                "quit"));
 
-                Assert.Equal(1, level);
-                Assert.Equal(60, coins);
-                Assert.Equal("Price: 350", priceShown);
-                Assert.True(buyCoins, "Buy Coins did not open");
-                Assert.Equal(1, run.Get<DataProxy>().GetRunnerShootLevel());
-                Assert.Equal(60, run.Get<DataProxy>().GetNumOfCoins());
-            }
-            finally
-            {
-                PutParameters("PriceWeaponLv1", "100", "PriceWeaponLvIncrease", "100");
-            }
+            Assert.Equal(1, level);
+            Assert.Equal(50, coins);
+            Assert.Equal("Price: 300", priceShown);
+            Assert.True(buyCoins, "Buy Coins did not open");
+            Assert.Equal(1, run.Get<DataProxy>().GetRunnerShootLevel());
+            Assert.Equal(50, run.Get<DataProxy>().GetNumOfCoins());
         }
     }
 }

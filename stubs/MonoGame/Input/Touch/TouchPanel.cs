@@ -1,6 +1,7 @@
 // Stand-in for MonoGame's Microsoft.Xna.Framework.Input.Touch: the touches the host hands in.
 // Each touch reads Pressed on the first GetState after it goes down, Moved while it stays down,
-// and Released once after it goes up.
+// and Released once after it goes up. Each press gets a new touch id; the host's finger number
+// only says which held finger a later move or up means.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -11,6 +12,7 @@ namespace Microsoft.Xna.Framework.Input.Touch
         private class Finger
         {
             public int Id;
+            public int Number;
             public Vector2 Position;
             public bool Reported;
             public bool Up;
@@ -18,29 +20,31 @@ namespace Microsoft.Xna.Framework.Input.Touch
 
         private static readonly List<Finger> s_fingers = new List<Finger>();
         private static readonly object s_lock = new object();
+        private static int s_lastId;
 
         /// <summary>
-        /// For the host: finger id goes down at position (screen pixels).
+        /// For the host: finger number goes down at position (screen pixels).
         /// </summary>
-        public static void Press(int id, Vector2 position)
+        public static void Press(int number, Vector2 position)
         {
             lock (s_lock)
             {
                 Finger finger = new Finger();
-                finger.Id = id;
+                finger.Id = ++s_lastId;
+                finger.Number = number;
                 finger.Position = position;
                 s_fingers.Add(finger);
             }
         }
 
         /// <summary>
-        /// For the host: finger id moves to position.
+        /// For the host: the latest press of finger number moves to position.
         /// </summary>
-        public static void Move(int id, Vector2 position)
+        public static void Move(int number, Vector2 position)
         {
             lock (s_lock)
             {
-                Finger finger = s_fingers.Find(f => f.Id == id && !f.Up);
+                Finger finger = s_fingers.FindLast(f => f.Number == number && !f.Up);
                 if (finger != null)
                 {
                     finger.Position = position;
@@ -49,13 +53,13 @@ namespace Microsoft.Xna.Framework.Input.Touch
         }
 
         /// <summary>
-        /// For the host: finger id goes up at position.
+        /// For the host: the latest press of finger number goes up at position.
         /// </summary>
-        public static void Release(int id, Vector2 position)
+        public static void Release(int number, Vector2 position)
         {
             lock (s_lock)
             {
-                Finger finger = s_fingers.Find(f => f.Id == id && !f.Up);
+                Finger finger = s_fingers.FindLast(f => f.Number == number && !f.Up);
                 if (finger != null)
                 {
                     finger.Position = position;
