@@ -80,11 +80,6 @@ namespace LorraDor.Tests
             return new object[] { "down 384 870", "down 384 600 2", "up 384 600 2", "up 384 870" };
         }
 
-        static string SongState()
-        {
-            return typeof(Microsoft.Xna.Framework.Media.MediaPlayer).GetField("s_state", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null).ToString();
-        }
-
         static HostRun Run(List<object> steps)
         {
             HostRun.DeleteSaveData();

@@ -166,5 +166,13 @@ namespace LorraDor.Tests
         {
             get { return Get<IGameStateManager>().GetActiveState(); }
         }
+
+        /// <summary>
+        /// The music player's state: Stopped, Playing or Paused.
+        /// </summary>
+        public static string SongState()
+        {
+            return typeof(Microsoft.Xna.Framework.Media.MediaPlayer).GetField("s_state", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null).ToString();
+        }
     }
 }

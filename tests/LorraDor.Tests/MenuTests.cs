@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using Microsoft.Xna.Framework;
 using SyveRa;
@@ -192,18 +191,17 @@ namespace LorraDor.Tests
             HostRun.DeleteSaveData();
             int dialogsBefore = 0;
             int dialogsAfterBack = 0;
-            object paused = null;
-            object resumed = null;
-            FieldInfo playState = typeof(Microsoft.Xna.Framework.Media.MediaPlayer).GetField("s_state", BindingFlags.NonPublic | BindingFlags.Static);
+            string paused = null;
+            string resumed = null;
             HostRun run = new HostRun("wait 3000",
-                "pause", MenuSteps.Do(r => paused = playState.GetValue(null)),
-                "resume", MenuSteps.Do(r => resumed = playState.GetValue(null)),
+                "pause", MenuSteps.Do(r => paused = HostRun.SongState()),
+                "resume", MenuSteps.Do(r => resumed = HostRun.SongState()),
                 HostRun.Tap("screen_arcade"), "wait 1000", HostRun.Tap("screen_arcade"), "wait 300",
                 HostRun.Tap("buy_credits"), "wait 400",
                 MenuSteps.Do(r => dialogsBefore = Depth(r)), "back", "wait 200",
                 MenuSteps.Do(r => dialogsAfterBack = Depth(r)), "back", "wait 200", "back", "wait 200", "wait 1000");
-            Assert.Equal("Paused", paused.ToString());
-            Assert.Equal("Playing", resumed.ToString());
+            Assert.Equal("Paused", paused);
+            Assert.Equal("Playing", resumed);
             Assert.Equal(2, dialogsBefore);
             Assert.Equal(1, dialogsAfterBack);
             Assert.True(((AndroidGameActivity)run.Activity).Game.ExitRequested);

@@ -175,53 +175,46 @@ namespace LorraDor.Tests
         [Fact]
         public void FactoryBossFiresRapidBullets()
         {
-            HostRun.DeleteSaveData();
-            bool firing = false;
-            HostRun run = new HostRun(RunnerSteps.Flat(
-                RunnerSteps.StartRun(),
-                Do(r =>
-                {
-                    r.Get<RunnerPlayer>().CollisionOff = true;
-                    BulletFactory factory = r.Get<BulletFactory>();
-                    do
-                    {
-                        factory.DoAttack();
-                    }
-                    while (!(RunnerSteps.Private(factory, "m_activeAttacker") is BulletAttackFactoryLv1_1));
-                }),
-                Until(r => Firing(r, typeof(RapidBulletModule)), 3000),
-                Do(r => firing = Firing(r, typeof(RapidBulletModule))),
-                "quit"));
-
-            Assert.True(firing, "no rapid bullets");
+            Assert.True(AttackerFires(typeof(BulletAttackFactoryLv1_1), typeof(RapidBulletModule), r => { }), "no rapid bullets");
         }
 
         // the last stage's mecha attack 3_1 fires its formula bullets (its bullet sequence must be active)
         [Fact]
         public void LastStageMechaAttackFiresBullets()
         {
+            Assert.True(AttackerFires(typeof(BulletAttackMechaLv3_1), typeof(BulletFormulaModule), r =>
+            {
+                RunnerParameterProxy.AppParamter data = r.Get<RunnerParameterProxy>().Data;
+                data.Level1Duration = 1;
+                data.Level2Duration = 1;
+            }), "no mecha bullets");
+        }
+
+        /// <summary>
+        /// Starts a run with no hits, sets it up, lets the bullet factory attack until it picks the given attacker,
+        /// and tells whether bullets of the given module fly within 3 s.
+        /// </summary>
+        static bool AttackerFires(Type attacker, Type module, Action<HostRun> setup)
+        {
             HostRun.DeleteSaveData();
             bool firing = false;
-            HostRun run = new HostRun(RunnerSteps.Flat(
+            new HostRun(RunnerSteps.Flat(
                 RunnerSteps.StartRun(),
                 Do(r =>
                 {
                     r.Get<RunnerPlayer>().CollisionOff = true;
-                    RunnerParameterProxy.AppParamter data = r.Get<RunnerParameterProxy>().Data;
-                    data.Level1Duration = 1;
-                    data.Level2Duration = 1;
+                    setup(r);
                     BulletFactory factory = r.Get<BulletFactory>();
                     do
                     {
                         factory.DoAttack();
                     }
-                    while (!(RunnerSteps.Private(factory, "m_activeAttacker") is BulletAttackMechaLv3_1));
+                    while (!attacker.IsInstanceOfType(RunnerSteps.Private(factory, "m_activeAttacker")));
                 }),
-                Until(r => Firing(r, typeof(BulletFormulaModule)), 3000),
-                Do(r => firing = Firing(r, typeof(BulletFormulaModule))),
+                Until(r => Firing(r, module), 3000),
+                Do(r => firing = Firing(r, module)),
                 "quit"));
-
-            Assert.True(firing, "no mecha bullets");
+            return firing;
         }
     }
 }
