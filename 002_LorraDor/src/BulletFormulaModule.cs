@@ -176,8 +176,7 @@ namespace LorraDor {
 		public void UpdateBullets() {
 			if (!this.m_timeOver) {
 				// After the last interval, with Repeat off, m_currentWave stays at the count and
-				// m_timeToNextShot no longer advances, so a new wave would fire every update once
-				// the time passes it.
+				// m_timeToNextShot is moved out of reach, so no further wave fires.
 				if (this.m_gameTime.GetLevelTime() > this.m_timeToNextShot) {
                     this.CreateWave();
                     int wavesCount = this.m_nextWaveIntervals.Count();
@@ -186,6 +185,9 @@ namespace LorraDor {
                         // so the interval list cycles.
                         this.m_currentWave = this.m_currentWave % wavesCount;
 					}
+                    if (this.m_currentWave >= wavesCount) {
+                        this.m_timeToNextShot = double.MaxValue;
+                    }
                     if (this.m_currentWave < wavesCount) {
                         this.m_timeToNextShot = this.m_gameTime.GetLevelTime() + this.m_nextWaveIntervals[this.m_currentWave];
                         this.m_currentWave++;
