@@ -105,9 +105,9 @@ namespace LorraDor {
 
 			// Each box spans the previous and current positions plus the radius, giving a swept
 			// test so fast bullets cannot skip past the player between frames.
-			m_playerAABBox.SetMinMax(new Vector2(Math.Min(playerPos.X, playerPrevPos.X), Math.Min(playerPos.Y, playerPrevPos.Y)),
+			m_playerAABBox.SetMinMax(new Vector2(Math.Min(playerPos.X, playerPrevPos.X) - playerCollisionRadius, Math.Min(playerPos.Y, playerPrevPos.Y) - playerCollisionRadius),
                                      new Vector2(Math.Max(playerPos.X, playerPrevPos.X) + playerCollisionRadius, Math.Max(playerPos.Y, playerPrevPos.Y) + playerCollisionRadius));
-			m_bulletAABBox.SetMinMax(new Vector2(Math.Min(position.X, previousPosition.X), Math.Min(position.Y, previousPosition.Y)),
+			m_bulletAABBox.SetMinMax(new Vector2(Math.Min(position.X, previousPosition.X) - bulletCollisionRadius, Math.Min(position.Y, previousPosition.Y) - bulletCollisionRadius),
                                      new Vector2(Math.Max(position.X, previousPosition.X) + bulletCollisionRadius, Math.Max(position.Y, previousPosition.Y) + bulletCollisionRadius));
 
 			if (Collision.IntersectAABBox(m_playerAABBox, m_bulletAABBox)) {
