@@ -81,7 +81,7 @@ namespace LorraDor
 
                 switch (gesture.GestureType)
                 {
-                    case GestureType.Hold:
+                    case GestureType.Flick:
 
                         // Counts as an upward swipe only when vertical movement dominates and
                         // points up (negative Y).

@@ -162,6 +162,6 @@ namespace Microsoft.Xna.Framework.Input.Touch
     public enum GestureType
     {
         None,
-        Hold,
+        Flick,
     }
 }
