@@ -55,7 +55,7 @@ namespace LorraDor
 		{
 		}
 
-		public void OnAttackEnd()
+		public virtual void OnAttackEnd()
 		{
 			m_rapidShotLv1.OnEnd();
 			// Marks the turret dead at the end so it is not reused while idle; CreateAttack
@@ -327,6 +327,13 @@ namespace LorraDor
 			base.StartShoot();
 			m_rapidShotSpinL.OnStart();
 			m_rapidShotSpinR.OnStart();
+		}
+
+		public override void OnAttackEnd()
+		{
+			base.OnAttackEnd();
+			m_rapidShotSpinL.OnEnd();
+			m_rapidShotSpinR.OnEnd();
 		}
 
 		/// <summary>
