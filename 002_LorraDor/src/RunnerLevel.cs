@@ -333,6 +333,8 @@ namespace LorraDor
 			m_magnetItemOn = false;
 			m_dropItemMover.SuckRadiusIncrease = 0;
             m_nextIsDangerousRow = false;
+            m_speedUp = false;
+            m_speedUpWaitEnd = false;
             
             // Restores normal speed in case Clear runs while a speed-up is still active.
             m_gameTime.SetTimeScale(1);
@@ -371,17 +373,20 @@ namespace LorraDor
         }
 
         /// <summary>
-        /// Each call adds 1 to SuckRadiusIncrease without checking m_speedUp, while OnSpeedUpEnd
-        /// removes 1 only once.
+        /// Adds 1 to SuckRadiusIncrease only when no speed-up is already running, matching the
+        /// single removal in OnSpeedUpEnd.
         /// </summary>
         public void SpeedUpOn(float duration, float speed)
         {
             m_speedUpDuration = duration;
+            if (!m_speedUp)
+            {
+                m_dropItemMover.SuckRadiusIncrease += 1.0f; // magnet effect during speed run
+            }
             m_speedUp = true;
             m_speedUpWaitEnd = false;
             m_speedUpStartTime = m_gameTime.GetLevelTime();
             m_gameTime.SetTimeScale(speed);
-            m_dropItemMover.SuckRadiusIncrease += 1.0f; // magnet effect during speed run
             // The shake always uses ItemSpeedRunDuration, even when a different duration is passed
             // in.
             m_effectManager.CreateEffect("effect_camerashake", new Vector2(0, 0), m_parameter.Data.ItemSpeedRunDuration);   
