@@ -215,8 +215,9 @@ namespace LorraDor
 			m_parentState.MessageDialogState = m_dialog;
 
 			// Clearing the previous item makes the following call show the standard ship's
-			// description rather than buy it.
+			// description rather than buy it; Buy reads the dialog's selection, so it is set too.
 			m_previousSelectedItem = "";
+			m_dialog.SelectedItem = "standard_ship";
 			ShipSelected ("standard_ship");
 
 			// A full collection runs each time the spaceport opens.
