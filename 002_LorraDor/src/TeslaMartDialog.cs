@@ -316,6 +316,8 @@ namespace LorraDor
 			// Cancel runs at once, without the press delay.
 			if(buttonName == "button_cancel")
 			{
+				m_dialogResult = DialogResult.CANCEL;
+				
 				if(Cancel != null)
 				{
 					Cancel("button_cancel");
