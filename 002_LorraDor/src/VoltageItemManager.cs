@@ -197,7 +197,6 @@ namespace LorraDor
                     item.Position.X <= 1.0f && 
                     item.Position.Y <= 1.0f) {
                     if (CollisionCheckItem(item)) {
-                        m_collide = false;
 
                         int val = ((m_itemRepository[item.Name].GetPropertyByName("voltage")) as IntProperty).Value;
                         m_scoring.CollectVoltage(val);
