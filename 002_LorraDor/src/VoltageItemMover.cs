@@ -56,7 +56,7 @@ namespace LorraDor
                 float speed = m_chargeSpeedProp.Value;
                 Vector2 v = m_player.GetPosition() - item.Position;
                 Vector2 originalV = v;
-                v.Normalize();
+                if (v != Vector2.Zero) v.Normalize();
                 v *= speed;
                 
                 // The step uses frame time, so the pull speed does not depend on frame rate.
