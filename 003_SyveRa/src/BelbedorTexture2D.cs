@@ -134,7 +134,7 @@ namespace SyveRa
                 }
                 else
                 {
-                    return m_atlasStruct.SourceRectangle;
+                    return AtlasStruct.SourceRectangle;
                 }
             }
         }
