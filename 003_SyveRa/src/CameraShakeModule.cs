@@ -8,6 +8,7 @@ namespace SyveRa
     {
         private float m_strength;
         private float m_duration;
+        private float m_startTime;
 
         [Inject]
         public IGameTime m_gameTime
@@ -61,6 +62,7 @@ namespace SyveRa
         public override void OnStart()
         {
             base.OnStart();
+            m_startTime = (float)m_gameTime.GetTotalGameTime();
         }
 
         public override void Update()
@@ -68,7 +70,7 @@ namespace SyveRa
             base.Update();
 
             // current strength
-            float currStrength = m_systemInfo.GameScreenWidth * 0.01f * m_strength * ((1.0f - (m_gameTime.GetFrameElapsedTime() / m_duration)));
+            float currStrength = m_systemInfo.GameScreenWidth * 0.01f * m_strength * ((1.0f - (((float)m_gameTime.GetTotalGameTime() - m_startTime) / m_duration)));
 
             float speed = 100.7f;
             float shakeTime = m_gameTime.GetTotalGameTime() / 1000f;
