@@ -517,9 +517,11 @@ namespace SyveRa
                             break;
                         case Infinity.CycleWithOffset:
                             // Each whole cycle passed adds the start-minus-end difference to the
-                            // result. Example: start 10, end 30, time -15 gives (25 / 20 + 1) *
-                            // (10 - 30) = -40.
-                            offset = ((int)(splineList[0].StartP.X - time) / cycleLength + 1) * (float)(splineList[0].StartP.X - splineList[splineList.Count - 1].EndP.X);
+                            // result. Example: start 10, end 30, time -15 gives (25 / 20 + 1) = 2
+                            // times the start value minus the end value.
+                            if (cycleLength == 0)
+                                return float.NaN;
+                            offset = ((int)(splineList[0].StartP.X - time) / cycleLength + 1) * (float)(splineList[0].StartP.Y - splineList[splineList.Count - 1].EndP.Y);
                             time = (int)(splineList[0].StartP.X + (cycleLength - ((splineList[0].StartP.X - time) % cycleLength)));
                             break;
                         case Infinity.Linear:
@@ -532,6 +534,8 @@ namespace SyveRa
                         case Infinity.Oscillate:
                             // Odd-numbered passes run the curve backwards and even ones forwards,
                             // so the value bounces between the ends.
+                            if (cycleLength == 0)
+                                return float.NaN;
                             if (((int)(splineList[0].StartP.X - time) / cycleLength) % 2 == 1)
                                 time = (int)(splineList[0].StartP.X + (cycleLength - ((splineList[0].StartP.X - time) % cycleLength)));
                             else
@@ -556,7 +560,9 @@ namespace SyveRa
                         case Infinity.CycleWithOffset:
                             // Each whole cycle past the end adds the end-minus-start difference,
                             // so the curve keeps climbing by its own rise per cycle.
-                            offset = ((int)(time - splineList[splineList.Count - 1].EndP.X) / cycleLength + 1) * (float)(splineList[splineList.Count - 1].EndP.X - splineList[0].StartP.X);
+                            if (cycleLength == 0)
+                                return float.NaN;
+                            offset = ((int)(time - splineList[splineList.Count - 1].EndP.X) / cycleLength + 1) * (float)(splineList[splineList.Count - 1].EndP.Y - splineList[0].StartP.Y);
                             time = (int)(splineList[splineList.Count - 1].EndP.X - (cycleLength - ((time - splineList[splineList.Count - 1].EndP.X) % cycleLength)));
                             break;
                         case Infinity.Linear:
@@ -566,6 +572,8 @@ namespace SyveRa
                             time = (float)splineList[splineList.Count - 1].EndP.X;
                             break;
                         case Infinity.Oscillate:
+                            if (cycleLength == 0)
+                                return float.NaN;
                             if (((int)(time - splineList[splineList.Count - 1].EndP.X) / cycleLength) % 2 == 1)
                                 time = (int)(splineList[splineList.Count - 1].EndP.X - (cycleLength - ((time - splineList[splineList.Count - 1].EndP.X) % cycleLength)));
                             else
