@@ -25,6 +25,8 @@ namespace SyveRa
 			new List<SpriteParticleModule>(32);
 		private List<IDynamicEntity2D> m_animationEffects =
 			new List<IDynamicEntity2D>(32);
+		private List<IDynamicEntity2D> m_animationEffectsPending =
+			new List<IDynamicEntity2D>(32);
 
 		private Vector2Property m_offsetProp;
 		/// <summary>
@@ -250,7 +252,7 @@ namespace SyveRa
 				// The draw lists are rebuilt from scratch every pass.
 				m_alphaParticleModules.Clear();
 				m_additiveParticleModules.Clear();
-				m_animationEffects.Clear();
+				m_animationEffectsPending.Clear();
 
                 // use locking to add tasks to m_tasks since they can be added from any other thread
                 lock (m_taskLock)
@@ -320,11 +322,17 @@ namespace SyveRa
 							// Entities without a particle module are drawn individually in Draw.
 							if (!hasRenderer)
 							{
-								m_animationEffects.Add(de);
+								m_animationEffectsPending.Add(de);
 							}
 
 						}
 					}
+				}
+
+				lock (m_animationEffects)
+				{
+					m_animationEffects.Clear();
+					m_animationEffects.AddRange(m_animationEffectsPending);
 				}
 
 				m_spriteParticleManager.Update();
@@ -332,16 +340,19 @@ namespace SyveRa
 		}
 
 		/// <summary>
-		/// Reads the lists the worker rebuilds, with no lock between the two.
+		/// Reads the lists the worker rebuilds; the animation list is read under its lock.
 		/// </summary>
 		public void Draw()
 		{
 			m_spriteParticleManager.Draw();
 
-			m_animationEffects.ForEach(delegate(IDynamicEntity2D entity)
+			lock (m_animationEffects)
 			{
-				entity.Draw();
-			});
+				m_animationEffects.ForEach(delegate(IDynamicEntity2D entity)
+				{
+					entity.Draw();
+				});
+			}
 		}
 	}
 }
