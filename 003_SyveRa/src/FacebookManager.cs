@@ -212,8 +212,8 @@ namespace SyveRa
                 return;
             m_webRequest = (HttpWebRequest)HttpWebRequest.Create(requestString);
             m_webRequest.Method = "GET";
-            m_webRequest.BeginGetResponse(FinishWebRequest, null);
             m_waitResponse = true;
+            m_webRequest.BeginGetResponse(FinishWebRequest, null);
         }
 
         /// <summary>
@@ -259,6 +259,7 @@ namespace SyveRa
             }
             catch (Exception)
             {
+                RequestComplete = null;
                 FBConnectionState = FBConnectionState.NOT_CONNECTED;
                 OnConnectionLost();
                 m_waitResponse = false;
@@ -294,8 +295,8 @@ namespace SyveRa
                 postStream.Write(dataBytes, 0, dataBytes.Length);
                 postStream.Close();
             }
-            m_webRequest.BeginGetResponse(FinishWebRequest, null);
             m_waitResponse = true;
+            m_webRequest.BeginGetResponse(FinishWebRequest, null);
         }
 
         /// <summary>
