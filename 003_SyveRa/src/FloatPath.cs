@@ -196,7 +196,7 @@ namespace SyveRa
 
         public float EvaluatePosition(float time)
         {
-            return m_path.EvaluateAtTime(m_runningTime);
+            return m_path.EvaluateAtTime(time);
         }
 
     }
