@@ -26,7 +26,8 @@ namespace SyveRa
 
         public override IModifier Clone()
         {
-            var modifier = m_kernelWrapper.GetKernel().GetNamed<IModifier>("FollowModifier");
+            var modifier = (FollowModifier)m_kernelWrapper.GetKernel().GetNamed<IModifier>("FollowModifier");
+            modifier.m_followOffset = m_followOffset;
             return modifier;
         }
 
