@@ -56,7 +56,7 @@ namespace SyveRa
 				float currentFramerate = 1000f / elapsed;
 
 				// Add to drop count
-				if (currentFramerate >= m_targetFramerate * 1.2f) {
+				if (currentFramerate * 1.2f <= m_targetFramerate) {
 					m_frameDropCount++;
 				}
 
