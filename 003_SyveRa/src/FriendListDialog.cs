@@ -91,6 +91,9 @@ namespace SyveRa
 					m_dialog.SetItem(m_facebookManager.Friends.Skip(i).First().Value.Name, pos);	
 					pos++;
 				}
+				for(;pos<10;pos++) {
+					m_dialog.SetItem("", pos);
+				}
 				
 				// Set only after a connected read, so Update keeps polling until then.
 				m_facebookConnected = true;
