@@ -103,7 +103,7 @@ namespace SyveRa
       // if we use timescale != 1 then we adjust the level start time so we don't have different gametimes we use a bit a different calculation 
       // for the level timer
 
-      if(m_timeScale != 1) 
+      if(m_timeScale != 1 && !m_paused) 
       {
         // Pushing the start time forward by the unscaled remainder keeps GetLevelTime in step with
         // the scaled time, e.g. 16 ms real at scale 0.5 adds 8 ms to the start time.
