@@ -126,6 +126,11 @@ namespace SyveRa
 					pos++;
 				}
 				
+				for(;pos<10;pos++) {
+					m_dialog.SetItem("", pos);
+					m_dialog.SetChecked(pos, false);
+				}
+				
 				m_facebookConnected = true;
 		    }
 	    }
