@@ -93,17 +93,17 @@ namespace SyveRa
 
             byte[] data = new byte[numOfBytes];
 
-            float wScale = m_width / width * 4;
-            float hScale = m_height / height * 4;
+            float wScale = (float)m_width / width * 4;
+            float hScale = (float)m_height / height * 4;
 
             for (int loop1 = 0; loop1 < height; ++loop1)
             {
-                int m_scanline = (int)(loop1 * hScale * m_width / 4 * 4);
+                int m_scanline = (int)(loop1 * hScale / 4) * m_width * 4;
                 int loop1_times_width = loop1 * width * 4;
 
                 for (int loop2 = 0; loop2 < width; ++loop2)
                 {
-                    int pos = (int)(loop2 * wScale / 4.0f * 4.0f);
+                    int pos = (int)(loop2 * wScale / 4.0f) * 4;
 
                     int widthPos = m_scanline + pos;
 
