@@ -112,9 +112,8 @@ namespace SyveRa
 
         protected void AddInitialParameter(InstanceParameter parameter)
         {
-            // Select gives one bool per element, so this counts list entries, not matching names;
-            // with an empty list nothing is ever added.
-            if (m_initialParameterList.Select(p => p.name == parameter.name).Count() > 0)
+            // Records only the first parameter of each name, so replaying in Reset adds nothing.
+            if (!m_initialParameterList.Any(p => p.name == parameter.name))
             {
                 m_initialParameterList.Add(parameter);
             }
