@@ -68,9 +68,10 @@ namespace SyveRa
         public virtual void Reset()
         {
             // Goes through the virtual AddParameter, so overrides also see replayed parameters.
-            for (int i = 0; i < m_initialParameterList.Count; i++)
+            List<InstanceParameter> recorded = new List<InstanceParameter>(m_initialParameterList);
+            for (int i = 0; i < recorded.Count; i++)
             {
-                AddParameter(m_initialParameterList[i]);
+                AddParameter(recorded[i]);
             }
         }
 
