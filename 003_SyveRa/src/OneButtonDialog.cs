@@ -135,9 +135,10 @@ namespace SyveRa
 					Cancel (this, null);
 				}
 		
-				// Cancel leaves the result at DISPLAY, so the next update raises Button1Pressed
-				// too.
+				// Cancel sets the result to CANCEL, so the next update does not raise
+				// Button1Pressed.
 				m_active = false;
+				m_dialogResult = DialogResult.CANCEL;
 			}
 		}
 	
