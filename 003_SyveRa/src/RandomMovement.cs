@@ -50,11 +50,14 @@ namespace SyveRa
 
         public override IModifier Clone()
         {
-            // A fresh instance comes from the kernel so its injections are filled. Only the two
-            // axis modifiers are copied over.
+            // A fresh instance comes from the kernel so its injections are filled. The axis
+            // modifiers, level descriptions, margin and active state are copied over.
             RandomMovement dest = (RandomMovement) m_kernelWrapper.GetKernel().GetNamed<IModifier>("RandomMovement");
             dest.m_XValue = (LinearGrammerModifier)XValue.Clone();
             dest.m_YValue = (LinearGrammerModifier)m_YValue.Clone();
+            dest.parameterList = new List<LinearGrammerModifierDesc>(parameterList);
+            dest.m_lowerMargin = m_lowerMargin;
+            dest.Active = Active;
 
             return dest;
         }
