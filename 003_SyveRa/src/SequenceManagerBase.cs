@@ -155,7 +155,9 @@ namespace SyveRa
                 {
                     if (!ignoreDeadLink && sequence.LinkedSequenceGuid != null)
                     {
-                        IEntitySequence linkedSequence = (IEntitySequence)m_sequences[sequence.LinkedSequenceGuid];
+                        ISequence linkedValue;
+                        m_sequences.TryGetValue(sequence.LinkedSequenceGuid, out linkedValue);
+                        IEntitySequence linkedSequence = (IEntitySequence)linkedValue;
                         
                         if (linkedSequence != null)
                         {
