@@ -97,7 +97,7 @@ namespace SyveRa
 
         /// <summary>
         /// Returns false without changes when oldName is unknown or newName is taken. The root
-        /// dictionary keeps the old key.
+        /// dictionary is moved to the new key.
         /// </summary>
         public bool RenameTemplate(string oldName, string newName)
         {
@@ -106,6 +106,8 @@ namespace SyveRa
             {
                 m_sequenceTemplates.Add(newName, m_sequenceTemplates[oldName]);
                 m_sequenceTemplates.Remove(oldName);
+                m_sequenceTemplateRoots[newName] = m_sequenceTemplateRoots[oldName];
+                m_sequenceTemplateRoots.Remove(oldName);
 
                 IEnumerable<XElement> templateList = GetXmlRoot().Elements("SequenceTemplate");
                 // First throws if the document holds no template with this name, so the dictionary
@@ -204,7 +206,7 @@ namespace SyveRa
             }
 
             // With exactly one entity every sequence is retargeted to entityName, and parent links
-            // are left holding old guids. With zero entities this branch is not taken and no
+            // are moved to the new guids. With zero entities this branch is not taken and no
             // entity name is set.
             if(entityNames.Count == 1) // only 1 entity in template, assign it to the selected entity
             {
@@ -214,6 +216,17 @@ namespace SyveRa
                     // change guid (so we can paste without having guid collisions)
                     string newGUID = Guid.NewGuid().ToString();
                     sequenceXml.SetAttributeValue("guid", newGUID);
+                }
+
+                // update parent guids of attached sequences
+                foreach(KeyValuePair<string, List<XElement>> kvp in attachedSequences)
+                {
+                    XElement parentSequenceXml;
+                    string newParentGUID = entitySequences.TryGetValue(kvp.Key, out parentSequenceXml) ? parentSequenceXml.Attribute("guid").Value : "";
+                    foreach(XElement attachedSequence in kvp.Value)
+                    {
+                        XmlTemplateFactory.GetParameterXml(attachedSequence, "parentSequenceGUID").SetAttributeValue("value", newParentGUID);
+                    }
                 }
 
                 // set entity name
@@ -317,6 +330,7 @@ namespace SyveRa
                 templateXml.Add(seqXml);
             }
             GetXmlRoot().Add(templateXml);
+            m_sequenceTemplateRoots[name] = templateXml;
 
             SaveTemplateFile();
         }
