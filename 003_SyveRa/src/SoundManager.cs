@@ -61,7 +61,7 @@ namespace SyveRa
 		{
 			foreach (var snd in m_loopedSounds)
 			{
-				if (snd.Value.State == SoundState.Playing)
+				if (snd.Value.State != SoundState.Stopped)
 				{
 					snd.Value.Stop();
 				}
