@@ -127,7 +127,7 @@ namespace SyveRa {
             // get elapsed time since last call
             float dt = (float)m_gameTime.GetFrameElapsedTime() * 0.001f;
 
-            if (dt <= 0.12f)
+            if (dt > 0.12f)
             {
                 // keep track how many slow frames we have
                 m_slowCount++;
