@@ -132,7 +132,12 @@ namespace SyveRa
             {
                 targetSize.Y = targetSize.X / ratio;
                 targetSize.Y *= m_systemInfo.GameScreenRatio();
-            }   
+            }
+            else if (targetSize.X == 0f)
+            {
+                targetSize.X = targetSize.Y * ratio;
+                targetSize.X /= m_systemInfo.GameScreenRatio();
+            }
 
             // The target size is a fraction of the game screen; multiplying by the screen size
             // gives pixels, rounded to the nearest pixel below.
@@ -481,12 +486,15 @@ namespace SyveRa
                 if (m_repeat)
                     m_currentTexture %=  m_textures.Count;
                 else
+                {
+                    Finish();
                     m_currentTexture = m_textures.Count - 1;
+                }
             }
 
             // Runs after the clamp above has already capped the index below Count whenever Count
             // is non-zero, so with non-zero Count this branch is never taken; finishing a
-            // non-repeating run comes only from the lifetime check below.
+            // non-repeating run comes from the clamp above and the lifetime check below.
             if (!m_repeat && m_currentTexture >= m_textures.Count)
             {
                 Finish();
