@@ -305,11 +305,30 @@ namespace SyveRa
             SAME,
         }
         /// <summary>
-        /// Cardan's method on the depressed cubic. It divides by a, so a must be nonzero. p and q
+        /// Cardan's method on the depressed cubic. When a is zero the quadratic or linear equation
+        /// is solved directly instead. p and q
         /// are the coefficients after substituting x = y - b/(3a).
         /// </summary>
         public void SolveCubic(double a, double b, double c, double d, out CubicSolution solution, out double t0, out double t1, out double t2)
         {
+            if (a == 0.0)
+            {
+                if (b == 0.0)
+                {
+                    solution = CubicSolution.ONE;
+                    t0 = -d / c;
+                    t1 = 0.0;
+                    t2 = 0.0;
+                    return;
+                }
+                double sq = Math.Sqrt(c * c - 4.0 * b * d);
+                solution = CubicSolution.THREE;
+                t0 = (-c + sq) / (2.0 * b);
+                t1 = (-c - sq) / (2.0 * b);
+                t2 = t1;
+                return;
+            }
+
             double p = (3.0 * (c / a) - ((b * b) / (a * a))) / 3.0;
 
             double q = ((2.0 * (b * b * b) / (a * a * a)) - 9.0 * b * c / (a * a) + 27.0 * d / a) / 27.0;
@@ -672,8 +691,8 @@ namespace SyveRa
             // must be set again whenever that array is reallocated.
             int stride = VertexPosition2ColorTexture.GetSize();
             OpenTK.Graphics.ES20.GL.VertexAttribPointer(attributePosition, 2, OpenTK.Graphics.ES20.All.Float, false, stride, _vertexHandle.AddrOfPinnedObject());
-            OpenTK.Graphics.ES20.GL.VertexAttribPointer(attributeTint, 4, OpenTK.Graphics.ES20.All.Float, false, stride, (IntPtr)((UInt32)_vertexHandle.AddrOfPinnedObject() + 8));
-            OpenTK.Graphics.ES20.GL.VertexAttribPointer(attributeTexCoord, 2, OpenTK.Graphics.ES20.All.Float, false, stride, (IntPtr)((UInt32)_vertexHandle.AddrOfPinnedObject() + 24));
+            OpenTK.Graphics.ES20.GL.VertexAttribPointer(attributeTint, 4, OpenTK.Graphics.ES20.All.Float, false, stride, (IntPtr)((long)_vertexHandle.AddrOfPinnedObject() + 8));
+            OpenTK.Graphics.ES20.GL.VertexAttribPointer(attributeTexCoord, 2, OpenTK.Graphics.ES20.All.Float, false, stride, (IntPtr)((long)_vertexHandle.AddrOfPinnedObject() + 24));
         }
 
         /// <summary>
@@ -694,7 +713,8 @@ namespace SyveRa
         }
 
         /// <summary>
-        /// Reserves the next slot in m_items, which has room for m_maxSprites slots, and files it
+        /// Reserves the next slot in m_items, which starts with m_maxSprites slots and grows when
+        /// full, and files it
         /// under a batch. In sorted modes any batch with the same GL texture is reused. Deferred
         /// mode only extends the last batch, so the submission order across textures is kept.
         /// </summary>
@@ -702,6 +722,8 @@ namespace SyveRa
         {
             // Calculate sprite to render in this batch
             int spriteIndex = m_itemCount++;
+            if (spriteIndex >= m_items.Length)
+                Array.Resize(ref m_items, m_items.Length * 2);
 
             if (m_sortMode != SpriteSortMode.Deferred)
             {
@@ -892,7 +914,7 @@ namespace SyveRa
                 // Each quad has 4 vertices and 6 indices, so 6 indices per 4 vertices is end/2*3
                 // in count. The byte offset is start/2*3 indices times 2 bytes per ushort.
                 // Example: end=8 draws 12 indices.
-                OpenTK.Graphics.ES20.GL.DrawElements(OpenTK.Graphics.ES20.All.Triangles, (end - start) / 2 * 3, OpenTK.Graphics.ES20.All.UnsignedShort, (IntPtr)((UInt32)_indexHandle.AddrOfPinnedObject() + start / 2 * 3 * 2));
+                OpenTK.Graphics.ES20.GL.DrawElements(OpenTK.Graphics.ES20.All.Triangles, (end - start) / 2 * 3, OpenTK.Graphics.ES20.All.UnsignedShort, (IntPtr)((long)_indexHandle.AddrOfPinnedObject() + start / 2 * 3 * 2));
                 m_systemInfo.DrawCallCount++;
             }
         }
