@@ -149,6 +149,7 @@ namespace SyveRa
             m_relativeToParent = true ;
             m_parentOffset = parentOffset;
             m_parentSize = parentSize;
+            m_wrappedText = null;
 
             // The pixel rectangle depends on the parent values, so it is rebuilt as soon as they
             // change.
@@ -209,29 +210,32 @@ namespace SyveRa
                     m_textRenderer.SetFont(m_font);
                     m_textRenderer.GetActiveFont().Size = m_fontSize;
 
+                    Vector2 mappedLowerLeft = m_lowerLeft * m_parentSize + m_parentOffset;
+                    Vector2 mappedUpperRight = m_upperRight * m_parentSize + m_parentOffset;
+
                     if (m_wrappedText == null)
                     {
                         if (m_truncate)
                         {
-                            // The width passed on is the panel span in fraction units, not the
-                            // pixel width of m_rectangle.
+                            // The width passed on is the panel span mapped into the parent, in
+                            // fraction units, not the pixel width of m_rectangle.
                             m_wrappedText = m_textRenderer.TruncateString(m_text,
-                                                                          m_upperRight.X - m_lowerLeft.X);
+                                                                          mappedUpperRight.X - mappedLowerLeft.X);
                         }
                         else
                         {
                             m_wrappedText = m_textRenderer.WrapText(m_text,
-                                                                    m_upperRight.X - m_lowerLeft.X);
+                                                                    mappedUpperRight.X - mappedLowerLeft.X);
                         }
                     }
 
-					Vector2 position = m_lowerLeft;
+					Vector2 position = mappedLowerLeft;
 					if (m_textOrientation == TextOrientation.Center) 
 					{
 						// Centring puts the midpoint of the measured text block on the midpoint of
 						// the panel.
 						Vector2 offset = m_textRenderer.GetActiveFont().MeasureString (m_wrappedText) / 2;
-						position = m_lowerLeft + (m_upperRight - m_lowerLeft) * 0.5f;
+						position = mappedLowerLeft + (mappedUpperRight - mappedLowerLeft) * 0.5f;
 						position -= offset;
 					}
 
