@@ -136,7 +136,7 @@ namespace SyveRa
 								   	Color color)
 		{
 			int lines = text.Length;
-			int offset = 0;
+			float offset = 0;
 			
 			for (int i=0; i<lines; ++i)
 			{
@@ -145,7 +145,7 @@ namespace SyveRa
 				DrawTextCentered(text[i], yPosition + offset, color);
 				// Each line moves down by its own measured height, so an empty line may add
 				// nothing.
-				offset += (int) size2.Y;
+				offset += size2.Y;
 			}
 		}	
 		
