@@ -174,10 +174,10 @@ namespace SyveRa
 			{
 				var i = 0;
 
-				// The loop stops at the first start that is not below the input, then steps back
+				// The loop stops at the first start that is above the input, then steps back
 				// one. With the example zones, an input of 0.4 gives 0.5 and 0.9 gives 1.0.
 				for (;
-					i < m_speedZones.Count() && zone > m_speedZones[i].IntervalStart;
+					i < m_speedZones.Count() && zone >= m_speedZones[i].IntervalStart;
 					i++)
 				{ }
 
