@@ -42,13 +42,12 @@ namespace SyveRa
 
 		public Vector2Path()
 		{
-			// Each statement here assigns PreInfinity twice, so PostInfinity keeps whatever
-			// CurveData defaults to.
+			// Both ends of each curve cycle, so a repeating path loops past its last key.
 			m_pathX.PreInfinity = Infinity.Cycle;
-			m_pathX.PreInfinity = Infinity.Cycle;
+			m_pathX.PostInfinity = Infinity.Cycle;
 
 			m_pathY.PreInfinity = Infinity.Cycle;
-			m_pathY.PreInfinity = Infinity.Cycle;
+			m_pathY.PostInfinity = Infinity.Cycle;
 
 			m_repeat = true;
 			m_propName = "position";
