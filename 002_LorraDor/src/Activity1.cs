@@ -67,6 +67,7 @@ namespace LorraDor
             // Game.Activity and casts it to Activity1.
             Game.Activity = this;
             game = new GameWrapper();
+            game.SetPlatformType(SyveRa.PlatformType.ANDROID);
 
             var layout = new FrameLayout(this);
 

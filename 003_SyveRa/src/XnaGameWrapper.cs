@@ -80,8 +80,8 @@ namespace SyveRa
 
 			m_game.SetContentManager(Content);
 			m_graphicsDeviceWrapper.SetDevice(m_graphicsManager.GraphicsDevice);
-			// The platform is always reported as Android here, whatever SetPlatformType stored.
-			m_systemInfo.PlatformType = PlatformType.ANDROID;
+			// The platform is reported as whatever SetPlatformType stored.
+			m_systemInfo.PlatformType = m_platformType;
 			m_systemInfo.XnaGame = this;
 
 			m_game.Initialize();
@@ -117,7 +117,7 @@ namespace SyveRa
 			{
 				m_systemInfo.GameScreenWidth = m_systemInfo.GuiScreenWidth;
 				m_systemInfo.GameScreenHeight = (int) (m_systemInfo.GameScreenWidth * 4f / 3f);
-				m_systemInfo.GameScreenOffset = new Vector2((m_systemInfo.GuiScreenWidth - m_systemInfo.GameScreenWidth) / 2, 0);
+				m_systemInfo.GameScreenOffset = new Vector2(0, (m_systemInfo.GuiScreenHeight - m_systemInfo.GameScreenHeight) / 2);
 			}
 		}
 
@@ -139,6 +139,7 @@ namespace SyveRa
 			}
             		catch
             		{
+            			throw;
             		}
         	}
 
@@ -150,6 +151,7 @@ namespace SyveRa
 				base.Draw(gameTime);
 				m_game.Draw ();
 			} catch {
+				throw;
 			}
         	}
 
