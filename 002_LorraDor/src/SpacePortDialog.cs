@@ -165,6 +165,7 @@ namespace LorraDor
 			// check for cancel button first, this should be handled instantly
 			if (buttonName == "button_cancel") 
 			{
+				m_dialogResult = DialogResult.CANCEL;
 				if (Cancel != null) 
 				{
 					Cancel ("button_cancel");
