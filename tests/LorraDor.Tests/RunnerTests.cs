@@ -148,6 +148,20 @@ namespace LorraDor.Tests
             Assert.False(run.Get<RunnerPlayer>().Dead);
         }
 
+        // job 7 in the runner: the pause button during a speed-up (the clock runs faster) holds the level clock
+        [Fact]
+        public void PauseDuringSpeedUpHoldsTheClock()
+        {
+            List<float> clock = new List<float>();
+            Func<HostRun, string> read = Do(r => clock.Add(r.Get<IGameTime>().GetLevelTime()));
+            HostRun run = new HostRun(RunnerSteps.Flat(
+                RunnerSteps.StartRun(),
+                Do(r => r.Get<RunnerModeManager>().SpeedUpOn()),
+                "wait 300", "tap 714 41", "wait 300", read, "wait 500", read, "quit"));
+            Assert.True(RunnerSteps.InSub(run, "Pause"));
+            Assert.Equal(clock[0], clock[1]);
+        }
+
         // a run that ends below the best distance keeps the stored best; the dialog shows it
         [Fact]
         public void GameOverBelowTheBestKeepsTheBest()

@@ -146,6 +146,8 @@ namespace LorraDor.Tests
         {
             HostRun run = new HostRun("wait 3000", HostRun.Tap("button_facebook"), "wait 16000",
                 MenuSteps.Do(r => Assert.Equal("1", r.Get<MenuState>().Buttons["request_counter"].Label)),
+                HostRun.Tap("button_message"), "wait 300", HostRun.Tap("button_cancel"), "wait 500",
+                MenuSteps.Do(r => Assert.Single(r.Get<FacebookManager>().Apprequests)),
                 HostRun.Tap("button_message"), "wait 300",
                 MenuSteps.Do(r => Assert.Equal("Sam Carter", Text(HostRun.Top(r), "name_1"))),
                 HostRun.Tap("button1"), "wait 3000", "quit");

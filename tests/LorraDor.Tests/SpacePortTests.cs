@@ -60,6 +60,25 @@ namespace LorraDor.Tests
             Assert.True(((MenuPageState)MenuSteps.Top(run)).Buttons.ContainsKey("bill_pack1"));
         }
 
+        // Buy on a reopened SpacePort acts on the standard ship it shows, not on the ship viewed before it closed
+        [Fact]
+        public void ReopenedSpacePortBuysNoHiddenShip()
+        {
+            HostRun.DeleteSaveData();
+            int price = 0;
+            HostRun run = new HostRun(ToSpacePort(
+                MenuSteps.Do(r =>
+                {
+                    price = r.Get<RunnerParameterProxy>().GetPriceOfExtraShip();
+                    r.Get<DataProxy>().AddBills(price);
+                }),
+                HostRun.Tap("magnet_ship"), "wait 400", HostRun.Tap("button1"), "wait 500",
+                HostRun.Tap("item_10"), "wait 500", HostRun.Tap("buy_selected"), "wait 400", "quit"));
+            Assert.False(run.Get<DataProxy>().GetExtraShipMagnet());
+            Assert.Equal(price, run.Get<DataProxy>().GetNumOfBills());
+            Assert.Equal(0, run.Get<DataProxy>().GetSelectedShip());
+        }
+
         // an owned ship is selected again, not bought twice; the standard ship is always owned
         [Fact]
         public void OwnedShipIsOnlySelected()
