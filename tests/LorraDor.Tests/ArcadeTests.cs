@@ -8,7 +8,7 @@ using static LorraDor.Tests.HostRun;
 namespace LorraDor.Tests
 {
     /// <summary>
-    /// Arcade mode (jobs 3 to 8) through the host. The levels (scripts/voltage*.xml) are 8 s long: a grunt flies
+    /// Arcade mode through the host. The levels (scripts/voltage*.xml) are 8 s long: a grunt flies
     /// down the ship's laser column at 0.2 s, a shooter at the left fires aimed bullets at 0.6, 3.0 and 5.4 s,
     /// the boss comes at 2 s with its bar and rings of bullets.
     /// </summary>
@@ -89,7 +89,7 @@ namespace LorraDor.Tests
 
         // ---- one test per job ----
 
-        // job 3: start an arcade game
+        // start an arcade game
         [Fact]
         public void StartSpendsCreditAndLoadsLevelOne()
         {
@@ -123,7 +123,7 @@ namespace LorraDor.Tests
             Assert.True(clock > 100, "level clock " + clock);
         }
 
-        // job 4: play a level: fly, laser, voltage burst, get hit, respawn, boss
+        // play a level: fly, laser, voltage burst, get hit, respawn, boss
         [Fact]
         public void PlayMovesShootsBurstsDiesAndRespawns()
         {
@@ -171,7 +171,7 @@ namespace LorraDor.Tests
             Assert.True(respawned);
         }
 
-        // job 5: finish the levels, the next ones load, then the game-complete screen
+        // finish the levels, the next ones load, then the game-complete screen
         [Fact]
         public void FinishedLevelsLoadTheNextAndEndInGameComplete()
         {
@@ -213,7 +213,7 @@ namespace LorraDor.Tests
             Assert.IsType<MenuState>(done.ActiveState);
         }
 
-        // job 6: game over, continue offered for bills, quit keeps the highscore
+        // game over, continue offered for bills, quit keeps the highscore
         [Fact]
         public void GameOverOffersContinueAndQuitKeepsHighscore()
         {
@@ -243,7 +243,7 @@ namespace LorraDor.Tests
             Assert.Equal(score, next.Get<DataProxy>().GetHighscoreArcade());
         }
 
-        // job 7: pause by the button (right after a drag), Back and focus loss stops the level clock; continue restarts
+        // pause by the button (right after a drag), Back and focus loss stops the level clock; continue restarts
         // it and the song; Back on the dialog leaves to the menu, and the app stays
         [Fact]
         public void PauseStopsAndContinueRestartsTheLevelClock()
@@ -274,7 +274,7 @@ namespace LorraDor.Tests
             Assert.False(((AndroidGameActivity)done.Activity).Game.ExitRequested);
         }
 
-        // job 8: the tutorial on the first start leads into the level; Options shows it again
+        // the tutorial on the first start leads into the level; Options shows it again
         [Fact]
         public void TutorialOnFirstStartAndFromOptions()
         {

@@ -5,11 +5,11 @@ using Xunit;
 namespace LorraDor.Tests
 {
     /// <summary>
-    /// Job 9: arcade credits, from dialog_play_arcade: Get Credits (bills for credits, invites, shop) and regeneration.
+    /// Arcade credits, from dialog_play_arcade: Get Credits (bills for credits, invites, shop) and regeneration.
     /// </summary>
     public class CreditsTests
     {
-        // job 9: Get Credits trades a bill for five credits, invites friends, and with no bill left opens the shop
+        // Get Credits trades a bill for five credits, invites friends, and with no bill left opens the shop
         [Fact]
         public void GetCreditsTradesBillInvitesAndOpensShop()
         {

@@ -8,7 +8,7 @@ using Xunit;
 namespace LorraDor.Tests
 {
     /// <summary>
-    /// Jobs 21 and 22: the console SDK binding, through the JNI stand-in, reaching the SDK's Java side (stubs/Dravora.Java).
+    /// The console SDK binding, through the JNI stand-in, reaching the SDK's Java side (stubs/Dravora.Java).
     /// </summary>
     public class DravoraBindingTests
     {
@@ -22,7 +22,7 @@ namespace LorraDor.Tests
             public void OnSuccess(Java.Lang.Object result) { Answer = "success"; Result = result; }
         }
 
-        // job 21: no console controller attached, so each frame the game's pad keeps the gamepad state (Back held
+        // no console controller attached, so each frame the game's pad keeps the gamepad state (Back held
         // on the options dialog shows in it; a controller's buttons would replace it)
         [Fact]
         public void ConsolePadKeepsGamePadStateWithoutController()
@@ -41,7 +41,7 @@ namespace LorraDor.Tests
             Assert.Equal(ButtonState.Pressed, held.Buttons.Back);
         }
 
-        // job 22: the store stand-in answers through the binding; game data is kept
+        // the store stand-in answers through the binding; game data is kept
         [Fact]
         public void FacadeAnswersProductsUnpaidPurchaseNoReceiptsAndKeepsGameData()
         {

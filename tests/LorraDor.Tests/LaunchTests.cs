@@ -4,7 +4,7 @@ namespace LorraDor.Tests
 {
     public class LaunchTests
     {
-        // job 1: the launch reaches the main menu with its data loaded
+        // the launch reaches the main menu with its data loaded
         [Fact]
         public void LaunchReachesMainMenu()
         {

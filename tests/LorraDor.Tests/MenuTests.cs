@@ -69,14 +69,14 @@ namespace LorraDor.Tests
     }
 
     /// <summary>
-    /// Jobs 2, 17, 19 and 20: the menu's consoles, options, analytics events, Back and focus.
+    /// The menu's consoles, options, analytics events, Back and focus.
     /// </summary>
     public class MenuTests
     {
         const string FriendsArcade = "itemName() in('100000000000002','100000000000001') AND ScoreArcade IS NOT NULL";
         const string FriendsCasual = "itemName() in('100000000000002','100000000000001') AND ScoreCasual IS NOT NULL";
 
-        // job 2: each switch saves the mode and asks SimpleDB for the friends' scores of that mode
+        // each switch saves the mode and asks SimpleDB for the friends' scores of that mode
         [Fact]
         public void SwitchingConsolesSavesModeAndRequestsFriendsHighscores()
         {
@@ -118,7 +118,7 @@ namespace LorraDor.Tests
             Assert.True(((MenuPageState)MenuSteps.Top(run)).Buttons.ContainsKey("button_start"));
         }
 
-        // job 17: the save-area toggle, the tutorial from Options, the three links
+        // the save-area toggle, the tutorial from Options, the three links
         [Fact]
         public void OptionsToggleSaveAreaShowTutorialAndOpenLinks()
         {
@@ -162,7 +162,7 @@ namespace LorraDor.Tests
             Assert.Equal(2, MenuSteps.Count(run.Output, "event: FullscreenModeChanged"));
         }
 
-        // job 19: each tracked menu action logs its analytics event, in order
+        // each tracked menu action logs its analytics event, in order
         [Fact]
         public void TrackedActionsLogAnalyticsEvents()
         {
@@ -184,7 +184,7 @@ namespace LorraDor.Tests
             }
         }
 
-        // job 20: Back closes the top dialog only, and on the menu leaves the game; losing focus pauses the music
+        // Back closes the top dialog only, and on the menu leaves the game; losing focus pauses the music
         [Fact]
         public void BackClosesTopDialogThenLeavesAndFocusPausesResumes()
         {

@@ -81,7 +81,7 @@ namespace LorraDor.Tests
     }
 
     /// <summary>
-    /// Runner (casual) mode, job 10: the run, its boss attacks, game over, restart.
+    /// Runner (casual) mode: the run, its boss attacks, game over, restart.
     /// </summary>
     public class RunnerTests
     {
@@ -98,7 +98,7 @@ namespace LorraDor.Tests
             return false;
         }
 
-        // job 10: the casual console starts a run; the ship shoots the rows and collects coins, a boss attack
+        // the casual console starts a run; the ship shoots the rows and collects coins, a boss attack
         // comes (the ship is made untouchable for this part, the clock runs three times as fast); then it dies;
         // the game-over dialog shows distance, best and coins, which are saved; restart starts a new run
         [Fact]
@@ -148,7 +148,7 @@ namespace LorraDor.Tests
             Assert.False(run.Get<RunnerPlayer>().Dead);
         }
 
-        // job 7 in the runner: the pause button during a speed-up (the clock runs faster) holds the level clock
+        // in the runner: the pause button during a speed-up (the clock runs faster) holds the level clock
         [Fact]
         public void PauseDuringSpeedUpHoldsTheClock()
         {

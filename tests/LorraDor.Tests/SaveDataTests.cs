@@ -9,7 +9,7 @@ using Xunit;
 namespace LorraDor.Tests
 {
     /// <summary>
-    /// Job 18: what the jobs change is in the encrypted save file in isolated storage and is read back on the next start.
+    /// What the program changes is in the encrypted save file in isolated storage and is read back on the next start.
     /// </summary>
     public class SaveDataTests
     {
@@ -26,7 +26,7 @@ namespace LorraDor.Tests
             }
         }
 
-        // job 18: mode, credits, bills and the save area chosen in one run are there on the next start
+        // mode, credits, bills and the save area chosen in one run are there on the next start
         [Fact]
         public void ProgressIsReadBackOnNextStart()
         {

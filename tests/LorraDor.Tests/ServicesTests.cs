@@ -9,7 +9,7 @@ using Xunit;
 namespace LorraDor.Tests
 {
     /// <summary>
-    /// Jobs 13-16: real-money purchases, leaderboards, Facebook login and app requests, on the stand-ins. Each test
+    /// Real-money purchases, leaderboards, Facebook login and app requests, on the stand-ins. Each test
     /// starts its own Graph stand-in over graph.json (the user Alex, his friends Sam (plays) and Robin, one pending
     /// request from Sam).
     /// </summary>
@@ -66,7 +66,7 @@ namespace LorraDor.Tests
             return steps.SelectMany(s => s as object[] ?? new object[] { s }).ToArray();
         }
 
-        // job 13: Buy Coins shows the store's prices; an unpaid purchase grants nothing; a paid one grants the
+        // Buy Coins shows the store's prices; an unpaid purchase grants nothing; a paid one grants the
         // bills, is consumed and saved
         [Fact]
         public void BuyCoinsUnpaidThenPaid()
@@ -86,7 +86,7 @@ namespace LorraDor.Tests
             Assert.Equal(10, again.Get<DataProxy>().GetNumOfBills());
         }
 
-        // job 13, free rewards: rating opens the store page; the first Facebook login and the first invite each
+        // free rewards: rating opens the store page; the first Facebook login and the first invite each
         // give 2000 coins, once, also after a restored session on the next start
         [Fact]
         public void FreeRewardsOnlyOnce()
@@ -104,7 +104,7 @@ namespace LorraDor.Tests
             Assert.Equal(4000, again.Get<DataProxy>().GetNumOfCoins());
         }
 
-        // job 14: after a Facebook login the player's scores go to SimpleDB; the leaderboard shows the global top
+        // after a Facebook login the player's scores go to SimpleDB; the leaderboard shows the global top
         // 10 (the stand-in's shipped rows: Jordan Blake first, Reese Walker tenth) and the friends' scores from there, and a row's send-credit button sends to that friend
         [Fact]
         public void LeaderboardsGlobalAndFriends()
@@ -139,7 +139,7 @@ namespace LorraDor.Tests
             Assert.DoesNotContain(highscores.GetGlobalHighscore(GameMode.Casual), h => h.fbName == "Arcade Only");
         }
 
-        // job 16: the pending request from Sam shows, is accepted for a credit, deleted on the Graph stand-in and
+        // the pending request from Sam shows, is accepted for a credit, deleted on the Graph stand-in and
         // answered with a credit back through the request dialog
         [Fact]
         public void AppRequestAcceptedAndDeleted()
@@ -192,7 +192,7 @@ namespace LorraDor.Tests
             Assert.True(menu.Widgets["send_credit_done_" + row].Enable);
         }
 
-        // job 15: the menu's Facebook button logs in; the Graph calls come in FacebookManager's order and the
+        // the menu's Facebook button logs in; the Graph calls come in FacebookManager's order and the
         // friend rows fill (Sam's score from the SimpleDB stand-in's shipped rows); the next start logs in again
         [Fact]
         public void FacebookLoginFillsFriendRows()

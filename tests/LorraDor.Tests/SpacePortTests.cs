@@ -5,7 +5,7 @@ using Xunit;
 namespace LorraDor.Tests
 {
     /// <summary>
-    /// Job 12: the SpacePort, TeslaMart's ship button: ships bought with bills and selected.
+    /// The SpacePort, TeslaMart's ship button: ships bought with bills and selected.
     /// </summary>
     public class SpacePortTests
     {
@@ -24,7 +24,7 @@ namespace LorraDor.Tests
             return all;
         }
 
-        // job 12: two taps buy the magnet ship for bills, Select selects it; the shield ship with too few bills opens Buy Coins
+        // two taps buy the magnet ship for bills, Select selects it; the shield ship with too few bills opens Buy Coins
         [Fact]
         public void ShipBoughtWithBillsThenSelectedAndTooFewBillsOpensBuyCoins()
         {

@@ -3,7 +3,7 @@ using Xunit;
 namespace LorraDor.Tests
 {
     /// <summary>
-    /// TeslaMart, job 11: upgrades and consumables bought with coins at the runner parameters' prices (the SimpleDB
+    /// TeslaMart: upgrades and consumables bought with coins at the runner parameters' prices (the SimpleDB
     /// stand-in's shipped TeslaRunnerParameter item: 150 for the first weapon or hitbox level, 150 more a level).
     /// </summary>
     public class TeslaMartTests
@@ -13,7 +13,7 @@ namespace LorraDor.Tests
             return RunnerSteps.InSub(run, "TeslaMart");
         }
 
-        // job 11: from the runner's game over the shop opens; two taps on the hitbox upgrade buy it with coins:
+        // from the runner's game over the shop opens; two taps on the hitbox upgrade buy it with coins:
         // its level rises, its price is taken, the ship's hitbox shrinks; the shop's button starts a new run
         [Fact]
         public void GameOverShopBuysHitboxUpgrade()
