@@ -203,13 +203,13 @@ namespace SyveRa
 		
 		public override bool SetValueByString(string stringValue)
 		{
-			bool fParsed;
-			Vector4 value = Extensions.TryParseVector4(stringValue, out fParsed);
-			if (!fParsed)
+			bool bError;
+			Vector4 value = Extensions.TryParseVector4(stringValue, out bError);
+			if (!bError)
 			{
 				m_value = new Quaternion(value.X, value.Y, value.Z, value.W);
 			}
-			return fParsed;
+			return bError;
 		}
 	}
 }
