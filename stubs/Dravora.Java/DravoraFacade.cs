@@ -1,5 +1,5 @@
 // Stand-in for the console SDK's Java class tv.dravora.console.api.DravoraFacade (its Java side, which the binding in
-// 001_Dravora reaches through the JNI stand-in): a store that lists the products it is asked for, answers every
+// Dravora/ reaches through the JNI stand-in): a store that lists the products it is asked for, answers every
 // purchase unpaid (cancelled) and has no receipts; game data kept in memory for the process.
 using System;
 using System.Collections.Generic;
