@@ -133,26 +133,16 @@ namespace SyveRa
                 		Exit();
             		}
 
-			try {
-				base.Update (gameTime);
-				m_game.Update ();
-			}
-            		catch
-            		{
-            			throw;
-            		}
+			base.Update (gameTime);
+			m_game.Update ();
         	}
 
         	protected override void Draw(Microsoft.Xna.Framework.GameTime gameTime)
         	{
 			m_graphicsManager.GraphicsDevice.Clear(Color.Black);
 
-			try {
-				base.Draw(gameTime);
-				m_game.Draw ();
-			} catch {
-				throw;
-			}
+			base.Draw(gameTime);
+			m_game.Draw ();
         	}
 
 		public void SetPlatformType(PlatformType type)
