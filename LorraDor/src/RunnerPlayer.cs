@@ -302,6 +302,11 @@ namespace LorraDor
                         m_deferredDeath = true;
                         return;
                     }
+                    if(m_stockItemManager.DisplayPostDieItemSelection())
+                    {
+                        m_waitPostDieItemSelection = true;
+                        return;
+                    }
                     Die();
                     return;
                 }

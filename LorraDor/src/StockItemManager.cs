@@ -145,8 +145,7 @@ namespace LorraDor
          m_onStartItems[3].StockItem = StockItem.Surprise;
 
          m_onEndItems[0] = new StockItemStruct();
-         // No texture is loaded for this slot, so Draw passes a null texture when the post-death
-         // button is shown.
+         m_onEndItems[0].Texture = m_contentLoader.LoadBelbedorTexture2D("level_r/items/button_deferred_destruction", "level");
          m_onEndItems[0].StockItem = StockItem.DeferredDestruction;
 
          m_bulletCancelTexture = m_contentLoader.LoadBelbedorTexture2D("level_r/items/button_bullet_cancel", "level");

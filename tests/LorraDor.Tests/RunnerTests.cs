@@ -185,6 +185,30 @@ namespace LorraDor.Tests
             Assert.Equal(900000, savedBest);
         }
 
+        // with a deferred destruction in stock, the ship's death shows the second-chance button; a tap on it
+        // spends the item and the ship flies on
+        [Fact]
+        public void DeathShowsTheSecondChanceButton()
+        {
+            HostRun.DeleteSaveData();
+            HostRun run = new HostRun(RunnerSteps.Flat(
+                RunnerSteps.StartRun(),
+                Do(r => r.Get<DataProxy>().AddDeferred(1)),
+                Until(r => r.Get<StockItemManager>().ShowEndItems, 60000),
+                "wait 300",
+                (Func<HostRun, string>)(r =>
+                {
+                    Microsoft.Xna.Framework.Vector2 button = r.Get<ISystemInfo>().GameCanvasToScreen(new Microsoft.Xna.Framework.Vector2(0.5f, 0.3f));
+                    return "tap " + (int)button.X + " " + (int)button.Y;
+                }),
+                "wait 300",
+                "quit"));
+
+            Assert.Equal(0, run.Get<DataProxy>().GetNumOfDeferred());
+            Assert.True(run.Get<StockItemManager>().DeferredDeath);
+            Assert.False(RunnerSteps.InSub(run, "GameOver"));
+        }
+
         // the first stage's factory boss 1_1 fires its RapidBulletModule streams
         [Fact]
         public void FactoryBossFiresRapidBullets()
