@@ -69,7 +69,7 @@ namespace SyveRa
                 m_initialCacheSize = initialCacheSize;
             }
             List<IDynamicEntity> list = new List<IDynamicEntity>();
-            IEntityFactory factory = new EntityFactory();
+            IEntityFactory factory = m_entityFactory;
             for (int i = 0; i < m_initialCacheSize; i++)
             {
                 IDynamicEntity newDynob = factory.Create(m_entityName);
@@ -89,6 +89,9 @@ namespace SyveRa
         {
             m_cache.ForEach(action);
         }
+
+        [Inject]
+        public IEntityFactory m_entityFactory { protected get; set; }
 
         private List<IDynamicEntity>        m_cache = new List<IDynamicEntity>();
 

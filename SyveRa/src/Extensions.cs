@@ -541,9 +541,9 @@ namespace SyveRa
             return (value - min) / (max - min);
         }
 
-        public static void SetX(this Vector2 v, float x) { v.X = x; }
+        public static void SetX(this ref Vector2 v, float x) { v.X = x; }
 
-        public static void SetY(this Vector2 v, float y) { v.Y = y; }
+        public static void SetY(this ref Vector2 v, float y) { v.Y = y; }
 
         /// <summary>
         /// Only meaningful for unit vectors. The result is in radians, within [0, π].

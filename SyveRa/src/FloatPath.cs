@@ -119,6 +119,7 @@ namespace SyveRa
 
                 case "Repeat":
                     m_repeat = (bool)parameter.value;
+                    m_path.PreInfinity = m_path.PostInfinity = m_repeat ? Infinity.Cycle : Infinity.Constant;
                     AddInitialParameter(parameter);
                     break;
 

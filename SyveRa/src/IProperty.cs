@@ -90,13 +90,9 @@ namespace SyveRa
             m_initialValue = m_value;
         }
 
-        /// <summary>
-        /// The initial value is also replaced, so a later Reset keeps the string set here.
-        /// </summary>
         public override bool SetValueByString(string stringValue)
         {
             m_value = stringValue;
-            m_initialValue = m_value;
             return true;
         }
 

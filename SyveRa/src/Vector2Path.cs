@@ -144,6 +144,7 @@ namespace SyveRa
 					break;
 				case "Repeat":
 					m_repeat = (bool) parameter.value;
+					m_pathX.PreInfinity = m_pathX.PostInfinity = m_pathY.PreInfinity = m_pathY.PostInfinity = m_repeat ? Infinity.Cycle : Infinity.Constant;
 					AddInitialParameter(parameter);
 					break;
 				case "Linear":
