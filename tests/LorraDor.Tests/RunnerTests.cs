@@ -198,7 +198,8 @@ namespace LorraDor.Tests
                 "wait 300",
                 (Func<HostRun, string>)(r =>
                 {
-                    Microsoft.Xna.Framework.Vector2 button = r.Get<ISystemInfo>().GameCanvasToScreen(new Microsoft.Xna.Framework.Vector2(0.5f, 0.3f));
+                    Microsoft.Xna.Framework.Vector2 button = r.Get<ISystemInfo>().GameCanvasToScreen(
+                        (Microsoft.Xna.Framework.Vector2)RunnerSteps.Private(r.Get<StockItemManager>(), "m_itemButtonPositionCenter"));
                     return "tap " + (int)button.X + " " + (int)button.Y;
                 }),
                 "wait 300",
